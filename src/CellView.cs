@@ -103,7 +103,7 @@ public class CellView : MonoBehaviour {
 
 	private void StartEndAnimation() {
 		// ANY cells keep their colours at level end.
-		if(_CellDefinition.type == BoardCell.CellType.ANY) return;
+		if(_CellDefinition.type == BoardCell.CellType.MULTI) return;
 		// Tweens from the current colour of vertex 0.
 		_AnimColourHandle = shapeMesh.mesh.colors[0];
 		TweenParms tt = new TweenParms();

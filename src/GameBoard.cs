@@ -40,8 +40,8 @@ public class GameBoard : MonoSingleton<GameBoard> {
 
 	public bool CellComplete(BoardGridNode cellNode)
 	{
-		// Cells of type NONE never need crossing and always count as complete.
-		if( _CurrGrid[cellNode.pos.y * StateGame.Instance.SizeX + cellNode.pos.x].type == BoardCell.CellType.NONE )
+		// Cells of type NULL never need crossing and always count as complete.
+		if( _CurrGrid[cellNode.pos.y * StateGame.Instance.SizeX + cellNode.pos.x].type == BoardCell.CellType.NULL )
 			return true;
 		return cellNode.numCrossing >= _CurrGrid[cellNode.pos.y * StateGame.Instance.SizeX + cellNode.pos.x].maxNumCrossing;
 	}

@@ -48,7 +48,7 @@ public class TrailerUIFade : MonoBehaviour {
 		// Shows only on the configured stage and level, and only in campaign mode.
 		if( MonoSingleton<StateGame>.Instance.GetCurrentStage()==stageID &&
 		    MonoSingleton<StateGame>.Instance.GetCurrentLevel()==levelID &&
-		    MonoSingleton<StateGame>.Instance.gameType == StateGame.GameType.Campaign)
+		    MonoSingleton<StateGame>.Instance.gameType == StateGame.GameType.Stage)
 		{
 			_Active = true;
 			Show ();

@@ -42,7 +42,7 @@ public class Tutorial : MonoBehaviour
     {
         if (MonoSingleton<StateGame>.Instance.GetCurrentStage() == stageID &&
             MonoSingleton<StateGame>.Instance.GetCurrentLevel() == levelID &&
-            MonoSingleton<StateGame>.Instance.gameType == StateGame.GameType.Normal)
+            MonoSingleton<StateGame>.Instance.gameType == StateGame.GameType.Stage)
         {
             _TutorialActive = true;
             this.StartTutorial();

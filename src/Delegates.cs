@@ -1,0 +1,7 @@
+// The game's shared delegate types.
+public class Delegates
+{
+	public delegate void VoidDelegate();
+	public delegate void BoolDelegate(bool b);
+	public delegate void IntDelegate(int i);
+}

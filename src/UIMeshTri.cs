@@ -1,0 +1,4 @@
+// A UI widget drawn as a triangle.
+public class UIMeshTri : UICustomMesh
+{
+}

@@ -1,0 +1,59 @@
+// Stand-in for the engine (Unity): Transform, the parent/child tree with local and world TRS.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine {
+	public class Transform : Component, IEnumerable {
+		internal Transform _parent;
+		internal readonly List<Transform> children = new List<Transform>();
+
+		public Vector3 localPosition { get; set; }
+		public Quaternion localRotation { get; set; } = Quaternion.identity;
+		public Vector3 localScale { get; set; } = Vector3.one;
+
+		public Transform parent { get => _parent; set => SetParent(value, true); }
+		public void SetParent(Transform p, bool worldPositionStays = true) {
+			Vector3 pos = position, scale = lossyScale; Quaternion rot = rotation;
+			bool was = gameObject.activeInHierarchy;
+			_parent?.children.Remove(this);
+			_parent = p;
+			p?.children.Add(this);
+			if (worldPositionStays) {
+				position = pos; rotation = rot;
+				if ((object)p != null) { var s = p.lossyScale; scale = new Vector3(scale.x / s.x, scale.y / s.y, scale.z / s.z); }
+				localScale = scale;
+			}
+			if (was != gameObject.activeInHierarchy) EngineHost.ActiveChanged(gameObject, !was);
+		}
+
+		public Transform root => (object)_parent == null ? this : _parent.root;
+		public int childCount => children.Count;
+		public Transform GetChild(int index) => children[index];
+		public Transform Find(string name) {
+			Transform t = this;
+			foreach (var part in name.Split('/')) {
+				Transform hit = null;
+				foreach (var c in t.children) if (c.name == part) { hit = c; break; }
+				if ((object)(t = hit) == null) return null;
+			}
+			return t;
+		}
+		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+
+		public Matrix4x4 localToWorldMatrix => ((object)_parent == null ? Matrix4x4.identity : _parent.localToWorldMatrix) * Matrix4x4.TRS(localPosition, localRotation, localScale);
+		public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
+		public Vector3 lossyScale => (object)_parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
+		public Vector3 position {
+			get => (object)_parent == null ? localPosition : _parent.localToWorldMatrix.MultiplyPoint3x4(localPosition);
+			set => localPosition = (object)_parent == null ? value : _parent.worldToLocalMatrix.MultiplyPoint3x4(value);
+		}
+		public Quaternion rotation {
+			get => (object)_parent == null ? localRotation : _parent.rotation * localRotation;
+			set => localRotation = (object)_parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
+		}
+		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+		public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
+		public Vector3 InverseTransformPoint(Vector3 p) => worldToLocalMatrix.MultiplyPoint3x4(p);
+	}
+}
