@@ -109,7 +109,7 @@ public class OnlineManager : MonoSingleton<OnlineManager> {
 		MonoSingleton<GSM>.Instance[GSM.GameState.DailySelect].EventExit += OnDailyExit;
 		MonoSingleton<GameView>.Instance.EventUIAnimationComplete += OnUIAnimCompete;
 
-		_domain = _default_domain;
+		_domain = useLocalHost ? _local_host : _default_domain;
 		_stageNum_URL = _domain + _stageNum_path;
 		_theme_version_URL = _domain + _theme_version_path;
 		_theme_data_URL = _domain + _theme_data_path;

@@ -1,9 +1,51 @@
-// Slides a UI panel in and out.
+// On the pause panel: slides it up into view when the Pause state is entered and back below the screen when it exits.
 using UnityEngine;
+using Holoville.HOTween;
+using Holoville.HOTween.Core;
 
 public class PanelSlide : MonoBehaviour
 {
+	public float slideTime = 0.35f;
+
 	public event Delegates.VoidDelegate EventHideAnimFinished;
 
-	public bool isAnimating { get { throw new System.NotImplementedException(); } }
+	Tweener _tweener;
+
+	public bool isAnimating { get { return _tweener != null && !_tweener.isComplete; } }
+
+	Vector3 Hidden { get { return new Vector3(0f, -Screen.height, 0f); } }
+
+	void Awake()
+	{
+		transform.localPosition = Hidden;
+		MonoSingleton<GSM>.Instance[GSM.GameState.Pause].EventEnter += SlideIn;
+		MonoSingleton<GSM>.Instance[GSM.GameState.Pause].EventExit += SlideOut;
+	}
+
+	void SlideIn()
+	{
+		Slide(Vector3.zero, null);
+	}
+
+	void SlideOut()
+	{
+		Slide(Hidden, OnHidden);
+	}
+
+	void Slide(Vector3 a_To, TweenDelegate.TweenCallback a_OnComplete)
+	{
+		// A new slide replaces an unfinished one, which then reports nothing.
+		if (_tweener != null) _tweener.Kill();
+		TweenParms parms = new TweenParms();
+		parms.NewProp("localPosition", a_To);
+		parms.Ease(EaseType.EaseInOutCubic);
+		parms.OnComplete(a_OnComplete);
+		_tweener = HOTween.To(transform, slideTime, parms);
+	}
+
+	void OnHidden()
+	{
+		if (EventHideAnimFinished != null)
+			EventHideAnimFinished();
+	}
 }

@@ -1,9 +1,28 @@
-// A button that opens one stage of a game type.
+// A stage button of the daily screen: shows its stage's id, and a tap opens that stage's level select.
 using UnityEngine;
 
 public class StageButton : MonoBehaviour
 {
 	public StateGame.GameType gameType;
+	public UILabel label;
 
-	public void SetStage(int a_Stage) { throw new System.NotImplementedException(); }
+	int _stage;
+
+	public void SetStage(int a_Stage)
+	{
+		_stage = a_Stage;
+		GameProgression p = gameType == StateGame.GameType.Daily ? MonoSingleton<OnlineManager>.Instance.progression : MonoSingleton<GSM>.Instance.normal_progression;
+		label.text = p[a_Stage].stage_id;
+	}
+
+	// The tap's message from this button's collider.
+	void OnClick()
+	{
+		MonoSingleton<StateGame>.Instance.gameType = gameType;
+		MonoSingleton<StateGame>.Instance.SetStage(_stage);
+		if (gameType == StateGame.GameType.Daily)
+			MonoSingleton<StateDailySelect>.Instance.AnimateToLevelSelect();
+		else
+			MonoSingleton<StateStageSelect>.Instance.AnimateToLevelSelect();
+	}
 }

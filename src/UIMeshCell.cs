@@ -1,9 +1,19 @@
-// A UI widget drawn as a board cell shaped button.
+// A button-sized rectangle: buttonWidth by buttonHeight grid cells plus buttonSizePixelPad pixels.
+using UnityEngine;
+
 public class UIMeshCell : UICustomMesh
 {
-	public float buttonWidth;
-	public float buttonHeight;
-	public IntVector2 buttonSizePixelPad;
+	public float buttonWidth = 1f;
+	public float buttonHeight = 1f;
+	public IntVector2 buttonSizePixelPad = new IntVector2(0, 0);
 
-	public float GetPixelHeight() { throw new System.NotImplementedException(); }
+	public float GetPixelHeight()
+	{
+		return _cell;
+	}
+
+	public override void OnFill(BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols)
+	{
+		AddRect(verts, uvs, cols, color, buttonWidth * _cell + buttonSizePixelPad.x, buttonHeight * _cell + buttonSizePixelPad.y);
+	}
 }

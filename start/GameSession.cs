@@ -144,10 +144,9 @@ public class GameSession
 	public static string TextView()
 	{
 		StringBuilder sb = new StringBuilder();
-		object gsm = Field(GSM.Instance, "_FSM");
-		string stack = Stack(gsm);
+		string stack = GSM.Exists ? Stack(Field(GSM.Instance, "_FSM")) : "-";
 		sb.Append("state: ").Append(stack).Append('\n');
-		sb.Append("stage: ").Append(GSM.Instance.IsPaused() || stack.Contains("Game") ? Stack(Field(StateGame.Instance, "_FSM")) : "-").Append('\n');
+		sb.Append("stage: ").Append(stack.Contains("Game") ? Stack(Field(StateGame.Instance, "_FSM")) : "-").Append('\n');
 		List<string> clicks = new List<string>();
 		foreach (BoxCollider c in UnityEngine.Object.FindObjectsOfType<BoxCollider>())
 			if (c.enabled && c.gameObject.activeInHierarchy && Alpha(c.transform) > 0f) clicks.Add(c.name);
@@ -167,11 +166,11 @@ public class GameSession
 			}
 		}
 		Camera cam = Camera.main;
-		foreach (MeshFilter m in UnityEngine.Object.FindObjectsOfType<MeshFilter>())
+		if (cam != null) foreach (MeshFilter m in UnityEngine.Object.FindObjectsOfType<MeshFilter>())
 		{
-			Mesh mesh = m.mesh;
+			Mesh mesh = m.sharedMesh;
 			if (mesh == null || mesh.vertexCount == 0 || !m.gameObject.activeInHierarchy) continue;
-			Vector3 sp = cam.WorldToScreenPoint(m.transform.TransformPoint(mesh.bounds.center));
+			Vector3 sp = cam.WorldToScreenPoint(m.transform.position);
 			if (!OnScreen(sp)) continue;
 			sb.AppendFormat(CultureInfo.InvariantCulture, "mesh {0} {1:0},{2:0} v{3} {4}\n", MeshName(m.gameObject), sp.x, sp.y, mesh.vertexCount, mesh.colors.Length > 0 ? Colour(mesh.colors[0]) : "-");
 		}

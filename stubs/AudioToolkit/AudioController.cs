@@ -21,7 +21,6 @@ public class AudioObject
 public class AudioController : MonoBehaviour
 {
 	const float PlayLength = 2f;
-	static AudioController _instance;
 	static float _volume = 1f;
 	static readonly List<AudioObject> _playing = new List<AudioObject>();
 
@@ -31,7 +30,7 @@ public class AudioController : MonoBehaviour
 
 	static AudioController()
 	{
-		EngineHost.OnReset += () => { _instance = null; _volume = 1f; _playing.Clear(); };
+		EngineHost.OnReset += () => { _volume = 1f; _playing.Clear(); };
 	}
 
 	public void Register(string audioID, string category)
@@ -39,8 +38,6 @@ public class AudioController : MonoBehaviour
 		audioIDs.Add(audioID);
 		categories.Add(category);
 	}
-
-	void Awake() { _instance = this; }
 
 	public static float GetGlobalVolume() { return _volume; }
 
@@ -50,13 +47,14 @@ public class AudioController : MonoBehaviour
 
 	public static AudioObject Play(string audioID, Transform parentObj)
 	{
-		int i = _instance != null ? _instance.audioIDs.IndexOf(audioID) : -1;
+		AudioController live = FindObjectOfType<AudioController>();
+		int i = live != null ? live.audioIDs.IndexOf(audioID) : -1;
 		if (i < 0)
 		{
 			Debug.LogWarning("Audio item with name '" + audioID + "' does not exist");
 			return null;
 		}
-		AudioObject o = new AudioObject { audioID = audioID, category = _instance.categories[i], endTime = Time.time + PlayLength };
+		AudioObject o = new AudioObject { audioID = audioID, category = live.categories[i], endTime = Time.time + PlayLength };
 		_playing.Add(o);
 		EngineHost.Output.WriteLine("[Audio] play " + audioID + " (" + o.category + ") volume " + _volume.ToString(CultureInfo.InvariantCulture));
 		return o;

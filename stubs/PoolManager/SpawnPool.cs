@@ -15,7 +15,7 @@ public class SpawnPool : MonoBehaviour
 		if (t != null) _despawned.Remove(t);
 		else
 		{
-			t = (Transform)Object.Instantiate(prefab);
+			t = Object.Instantiate(prefab);
 			t.name += (_prefabOf.Values.Count(p => p == prefab) + 1).ToString("000");
 			_prefabOf[t] = prefab;
 		}
