@@ -1,10 +1,11 @@
-// On the pause panel: slides it up into view when the Pause state is entered and back below the screen when it exits.
+// On the pause panel: slides its content up into view when the Pause state is entered and back below the screen (then inactive) when it exits.
 using UnityEngine;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 
 public class PanelSlide : MonoBehaviour
 {
+	public Transform content;
 	public float slideTime = 0.35f;
 
 	public event Delegates.VoidDelegate EventHideAnimFinished;
@@ -17,13 +18,15 @@ public class PanelSlide : MonoBehaviour
 
 	void Awake()
 	{
-		transform.localPosition = Hidden;
+		content.localPosition = Hidden;
+		content.gameObject.SetActive(false);
 		MonoSingleton<GSM>.Instance[GSM.GameState.Pause].EventEnter += SlideIn;
 		MonoSingleton<GSM>.Instance[GSM.GameState.Pause].EventExit += SlideOut;
 	}
 
 	void SlideIn()
 	{
+		content.gameObject.SetActive(true);
 		Slide(Vector3.zero, null);
 	}
 
@@ -40,11 +43,12 @@ public class PanelSlide : MonoBehaviour
 		parms.NewProp("localPosition", a_To);
 		parms.Ease(EaseType.EaseInOutCubic);
 		parms.OnComplete(a_OnComplete);
-		_tweener = HOTween.To(transform, slideTime, parms);
+		_tweener = HOTween.To(content, slideTime, parms);
 	}
 
 	void OnHidden()
 	{
+		content.gameObject.SetActive(false);
 		if (EventHideAnimFinished != null)
 			EventHideAnimFinished();
 	}

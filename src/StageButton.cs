@@ -1,22 +1,25 @@
-// A stage button of the daily screen: shows its stage's id, and a tap opens that stage's level select.
+// On a LyneButton of the daily screen: shows its stage's id, and its click opens that stage's level select.
 using UnityEngine;
 
 public class StageButton : MonoBehaviour
 {
 	public StateGame.GameType gameType;
-	public UILabel label;
 
 	int _stage;
+
+	void Awake()
+	{
+		GetComponent<LyneButton>().EventClicked += OnClicked;
+	}
 
 	public void SetStage(int a_Stage)
 	{
 		_stage = a_Stage;
 		GameProgression p = gameType == StateGame.GameType.Daily ? MonoSingleton<OnlineManager>.Instance.progression : MonoSingleton<GSM>.Instance.normal_progression;
-		label.text = p[a_Stage].stage_id;
+		((UILabel)GetComponent<LyneButton>().label).text = p[a_Stage].stage_id;
 	}
 
-	// The tap's message from this button's collider.
-	void OnClick()
+	void OnClicked()
 	{
 		MonoSingleton<StateGame>.Instance.gameType = gameType;
 		MonoSingleton<StateGame>.Instance.SetStage(_stage);

@@ -18,12 +18,12 @@ public class StateAbout : MonoBehaviour
 		MonoSingleton<GSM>.Instance[GSM.GameState.About].EventExit += OnAboutExit;
 		MonoSingleton<GSM>.Instance[GSM.GameState.About].EventLostFocus += OnAboutExit;
 
-		// Rows 2 to 5 stay free for the version labels, (3,7) for the back button.
+		// Rows 2 to 5 stay free for the version labels, (0,7) for the back button.
 		_IgnoreList = new HashSet<IntVector2>();
 		for (int row = 2; row <= 5; ++row)
 			for (int i = 0; i < _GridSize.x; ++i)
 				_IgnoreList.Add(new IntVector2(i, row));
-		_IgnoreList.Add(new IntVector2(3, 7));
+		_IgnoreList.Add(new IntVector2(0, 7));
 	}
 
 	void OnAboutEnter()

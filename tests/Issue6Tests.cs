@@ -48,7 +48,7 @@ public class Issue6Tests
 		s.Run("up");
 	}
 
-	static string Path0(int i)
+	static string PathText(int i)
 	{
 		return string.Join(" ", Array.ConvertAll(TargetManager.Instance.GetPath(i).ToArray(), c => c.x + "," + c.y));
 	}
@@ -114,12 +114,12 @@ public class Issue6Tests
 	{
 		GameSession s = Play(Rows());
 		s.Run("down " + At(3, 0));
-		Assert.Equal("3,0", Path0(0));
+		Assert.Equal("3,0", PathText(0));
 		Assert.Equal(1, Count(3, 0));
 		s.Run("move " + At(2, 0));
 		s.Run("up");
 		s.Run("down " + At(3, 0));
-		Assert.Equal("3,0", Path0(0));
+		Assert.Equal("3,0", PathText(0));
 		Assert.Equal(0, Count(2, 0));
 		Assert.False(TargetManager.Instance.IsPathComplete(BoardCell.CellType.TYPE1));
 	}
@@ -130,7 +130,7 @@ public class Issue6Tests
 		GameSession s = Play(Rows());
 		s.Run("down " + At(0, 0));
 		s.Run("move " + At(1, 1));
-		Assert.Equal("0,0", Path0(0));
+		Assert.Equal("0,0", PathText(0));
 		Assert.Equal(0, Count(1, 1));
 		Assert.Equal(1, Count(0, 0));
 		Assert.Equal(new IntVector2(1, 1), typeof(TargetViewNegative).GetField("_NegativeTo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(TargetViewNegative.Instance));
@@ -144,14 +144,14 @@ public class Issue6Tests
 		s.Run("move " + At(1, 0));
 		s.Run("move " + At(2, 0));
 		s.Run("move " + At(1, 0));
-		Assert.Equal("0,0 1,0", Path0(0));
+		Assert.Equal("0,0 1,0", PathText(0));
 		Assert.Equal(0, Count(2, 0));
 		s.Run("move " + At(2, 0));
 		s.Run("move " + At(3, 0));
 		s.Run("up");
 		Assert.True(TargetManager.Instance.IsPathComplete(BoardCell.CellType.TYPE1));
 		s.Run("down " + At(1, 0));
-		Assert.Equal("0,0 1,0", Path0(0));
+		Assert.Equal("0,0 1,0", PathText(0));
 		Assert.Equal(0, Count(2, 0) + Count(3, 0));
 		Assert.Equal(1, Count(1, 0));
 	}
@@ -165,8 +165,10 @@ public class Issue6Tests
 		Draw(s, new[] { new IntVector2(3, 1), new IntVector2(2, 1), new IntVector2(1, 1), new IntVector2(0, 1) });
 		Assert.True(TargetManager.Instance.IsAllPathsComplete());
 		Assert.True(GameBoard.Instance.GridComplete());
-		s.Run("wait 0.1");
-		Assert.Contains("EndingLevel", s.Run("screen"));
+		Assert.Same(StateGame.Instance.GetState(StateGame.GameStage.EndingLevel), StateGame.Instance.CurrentState());
+		s.Run("wait 3");
+		Assert.Equal(1, StateGame.Instance.GetCurrentLevel());
+		Assert.Equal("", PathText(0) + PathText(1));
 	}
 
 	static BoardLayout Generate(int seed, int sx, int sy, int l1, int l2, int l3, int maxMulti, int maxCrossing, out bool made)
@@ -228,7 +230,9 @@ public class Issue6Tests
 	{
 		GameProgression c = SerializeHelper.DeserializeObject<GameProgression>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "campaign.xml")));
 		new GameSession(Path.Combine(Path.GetTempPath(), "issue6_" + Guid.NewGuid())).Run("wait 3");
-		Assert.Equal(2, c._Stages.Length);
+		Assert.Equal(new[] { "A", "B" }, Array.ConvertAll(c._Stages, st => st.stage_id));
+		// The tutorial's first level: one line from (0, 1) to (2, 1).
+		Assert.True(c._Stages[0]._Levels[0].layout[3].isEnding && c._Stages[0]._Levels[0].layout[5].isEnding);
 		foreach (Stage st in c._Stages)
 		{
 			Assert.Equal(25, st._Levels.Length);

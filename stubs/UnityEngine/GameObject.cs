@@ -7,7 +7,6 @@ namespace UnityEngine {
 		internal readonly List<Component> components = new List<Component>();
 		internal bool active = true, asset;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components) {
 			this.name = name;
 			transform = new Transform();
@@ -44,7 +43,6 @@ namespace UnityEngine {
 
 		public T GetComponent<T>() { foreach (var c in components) if (c is T t) return t; return default; }
 		public Component GetComponent(Type type) { foreach (var c in components) if (type.IsInstanceOfType(c)) return c; return null; }
-		public T[] GetComponents<T>() { var l = new List<T>(); foreach (var c in components) if (c is T t) l.Add(t); return l.ToArray(); }
 		public T GetComponentInChildren<T>() { var a = GetComponentsInChildren<T>(); return a.Length > 0 ? a[0] : default; }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) {
 			var l = new List<T>();

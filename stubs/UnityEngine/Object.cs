@@ -30,7 +30,6 @@ namespace UnityEngine {
 
 		public static Object FindObjectOfType(Type type) { var a = EngineHost.Find(type, false); return a.Count > 0 ? a[0] : null; }
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-		public static Object[] FindObjectsOfType(Type type) => EngineHost.Find(type, false).ToArray();
 		public static T[] FindObjectsOfType<T>() where T : Object => EngineHost.Find(typeof(T), false).ConvertAll(o => (T)o).ToArray();
 	}
 
@@ -41,7 +40,6 @@ namespace UnityEngine {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute {
 		public Type m_Type0;

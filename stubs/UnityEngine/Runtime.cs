@@ -61,7 +61,7 @@ namespace UnityEngine {
 	}
 
 	public enum KeyCode { Return = 13, Escape = 27, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Menu = 319 }
-	public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
+	public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }
 
 	public static class Input {
 		internal static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
@@ -122,14 +122,10 @@ namespace UnityEngine {
 		static string Get(string key, char type) => D.TryGetValue(key, out var v) && v[0] == type ? v.Substring(2) : null;
 		static void Set(string key, char type, string v) { D[key] = type + ":" + v; Save(); }
 		public static void Save() { var d = D; Directory.CreateDirectory(dir); System.IO.File.WriteAllText(File, JsonSerializer.Serialize(d)); }
-		public static bool HasKey(string key) => D.ContainsKey(key);
-		public static void DeleteKey(string key) { D.Remove(key); Save(); }
 		public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
 		public static void SetString(string key, string value) => Set(key, 's', value);
 		public static int GetInt(string key, int defaultValue = 0) { var v = Get(key, 'i'); return v == null ? defaultValue : int.Parse(v); }
 		public static void SetInt(string key, int value) => Set(key, 'i', value.ToString());
-		public static float GetFloat(string key, float defaultValue = 0) { var v = Get(key, 'f'); return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture); }
-		public static void SetFloat(string key, float value) => Set(key, 'f', value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
 	}
 
 	public static class Resources {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public class Transform : Component, IEnumerable {
+	public class Transform : Component {
 		internal Transform _parent;
 		internal readonly List<Transform> children = new List<Transform>();
 
@@ -27,18 +27,6 @@ namespace UnityEngine {
 		}
 
 		public Transform root => (object)_parent == null ? this : _parent.root;
-		public int childCount => children.Count;
-		public Transform GetChild(int index) => children[index];
-		public Transform Find(string name) {
-			Transform t = this;
-			foreach (var part in name.Split('/')) {
-				Transform hit = null;
-				foreach (var c in t.children) if (c.name == part) { hit = c; break; }
-				if ((object)(t = hit) == null) return null;
-			}
-			return t;
-		}
-		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
 		public Matrix4x4 localToWorldMatrix => ((object)_parent == null ? Matrix4x4.identity : _parent.localToWorldMatrix) * Matrix4x4.TRS(localPosition, localRotation, localScale);
 		public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
@@ -51,9 +39,6 @@ namespace UnityEngine {
 			get => (object)_parent == null ? localRotation : _parent.rotation * localRotation;
 			set => localRotation = (object)_parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 		public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
-		public Vector3 InverseTransformPoint(Vector3 p) => worldToLocalMatrix.MultiplyPoint3x4(p);
 	}
 }
