@@ -165,6 +165,9 @@ public class GameSession
 				sb.AppendFormat(CultureInfo.InvariantCulture, "mesh {0} {1:0},{2:0} v{3} {4}\n", w.name, p.x, p.y, w.geometry.verts.size, Colour(w.geometry.cols[0]));
 			}
 		}
+		// Pooled copies (named "prefab(Clone)NNN") of one look share a line with all their centres.
+		List<string> keys = new List<string>();
+		Dictionary<string, string> centres = new Dictionary<string, string>();
 		Camera cam = Camera.main;
 		if (cam != null) foreach (MeshFilter m in UnityEngine.Object.FindObjectsOfType<MeshFilter>())
 		{
@@ -172,7 +175,16 @@ public class GameSession
 			if (mesh == null || mesh.vertexCount == 0 || !m.gameObject.activeInHierarchy) continue;
 			Vector3 sp = cam.WorldToScreenPoint(m.transform.position);
 			if (!OnScreen(sp)) continue;
-			sb.AppendFormat(CultureInfo.InvariantCulture, "mesh {0} {1:0},{2:0} v{3} {4}\n", MeshName(m.gameObject), sp.x, sp.y, mesh.vertexCount, mesh.colors.Length > 0 ? Colour(mesh.colors[0]) : "-");
+			string name = MeshName(m.gameObject);
+			int clone = name.IndexOf("(Clone)");
+			string key = (clone < 0 ? name : name.Substring(0, clone)) + "|" + mesh.vertexCount + "|" + (mesh.colors.Length > 0 ? Colour(mesh.colors[0]) : "-") + (clone < 0 ? "|" + keys.Count : "");
+			if (!centres.ContainsKey(key)) { keys.Add(key); centres[key] = ""; }
+			centres[key] += string.Format(CultureInfo.InvariantCulture, " {0:0},{1:0}", sp.x, sp.y);
+		}
+		foreach (string k in keys)
+		{
+			string[] p = k.Split('|');
+			sb.Append("mesh ").Append(p[0]).Append(centres[k]).Append(" v").Append(p[1]).Append(' ').Append(p[2]).Append('\n');
 		}
 		return sb.ToString();
 	}

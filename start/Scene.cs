@@ -25,6 +25,17 @@ public static class Scene
 	}
 
 	// Placed on the 4x8 UI grid; the menu screens' grid moves with the view, `custom` stays put.
+	// A prefab of one mesh drawn by T.
+	static Transform Asset<T>(string name) where T : Component
+	{
+		GameObject g = Go(name, null);
+		g.AddComponent<MeshFilter>();
+		g.AddComponent<MeshRenderer>();
+		g.AddComponent<T>();
+		EngineHost.MakeAsset(g);
+		return g.transform;
+	}
+
 	static T At<T>(T c, float x, float y, bool custom = false) where T : Component
 	{
 		UIGridPosition p = c.gameObject.AddComponent<UIGridPosition>();
@@ -191,7 +202,10 @@ public static class Scene
 		foreach (MeshFilter f in cell.GetComponentsInChildren<MeshFilter>()) f.gameObject.AddComponent<MeshRenderer>();
 		EngineHost.MakeAsset(cell.gameObject);
 		view.cellPrefab = cell.transform;
-		Add<BackgroundView>("BackgroundView", v);
+		BackgroundView back = Add<BackgroundView>("BackgroundView", v);
+		back.gameObject.AddComponent<SpawnPool>();
+		back.cellPrefab = Asset<BackgroundCellView>("background_cell");
+		back.connectionPrefab = Asset<BackgroundConnectionView>("background_connection");
 		Add<TargetView>("TargetView", v).gameObject.AddComponent<MeshRenderer>();
 		GameObject neg = Go("TargetViewNegative", v);
 		neg.AddComponent<MeshFilter>();
@@ -206,7 +220,7 @@ public static class Scene
 		StateDailyQuestion help = M<StateDailyQuestion>();
 		StatePaletteSelect palettes = M<StatePaletteSelect>();
 		StateTryteView codes = M<StateTryteView>();
-		//ABOUT StateAbout about = M<StateAbout>();
+		StateAbout about = M<StateAbout>();
 
 		GameObject ui = Go("UI Root", null);
 		UIRoot uiRoot = ui.AddComponent<UIRoot>();
@@ -289,8 +303,10 @@ public static class Scene
 
 		GameObject pv = Go("PauseView", _ui);
 		pv.AddComponent<UIPanel>();
-		gamePanel.pauseSlide = pv.AddComponent<PanelSlide>();
+		PanelSlide slide = pv.AddComponent<PanelSlide>();
+		gamePanel.pauseSlide = slide;
 		PauseView pauseView = pv.AddComponent<PauseView>();
+		slide.content = Go("pause_menu", pv.transform).transform;
 		pauseView.btn_pause = Go("pause", pv.transform).transform;
 		UIMeshCell pauseBg = Add<UIMeshCell>("btn_pause", pauseView.btn_pause);
 		pauseBg.buttonWidth = pauseBg.buttonHeight = 1f;
@@ -301,11 +317,11 @@ public static class Scene
 		pb.message = "SetPause";
 		pb.widgetToFade = pauseBg;
 		pauseView.btn_pause_bg = pauseBg;
-		At(Label("label_pause_title", pv.transform, ""), 1.5f, 1, true).gameObject.AddComponent<PauseTitle>();
+		At(Label("label_pause_title", slide.content, ""), 1.5f, 1, true).gameObject.AddComponent<PauseTitle>();
 		pauseView.pause_menu_buttons = new LyneButton[] {
-			At(Button<LyneButton>("btn_resume", pv.transform, "resume", pause.gameObject, "Resume", 2), 1.5f, 3, true),
-			At(Button<LyneButton>("btn_pause_menu", pv.transform, "menu", pause.gameObject, "ReturnToMenu", 2), 1.5f, 4, true) };
-		pause._button_mute = At(Mute("btn_pause_mute", pv.transform, pause, out pause._mute_mesh).transform, 1.5f, 5, true).gameObject;
+			At(Button<LyneButton>("btn_resume", slide.content, "resume", pause.gameObject, "Resume", 2), 1.5f, 3, true),
+			At(Button<LyneButton>("btn_pause_menu", slide.content, "menu", pause.gameObject, "ReturnToMenu", 2), 1.5f, 4, true) };
+		pause._button_mute = At(Mute("btn_pause_mute", slide.content, pause, out pause._mute_mesh).transform, 1.5f, 5, true).gameObject;
 
 		// Rewards: the trytes flying to the counter, the unlock labels
 		GameObject rw = Go("Reward", _ui);
@@ -424,7 +440,21 @@ public static class Scene
 		UIPanel svPanel = sv.AddComponent<UIPanel>();
 		codes.scroll_view = sv.AddComponent<UIScrollView>();
 		codes.scroll_view.movement = UIScrollView.Movement.Vertical;
-		sv.AddComponent<ScrollGridsView>();
+		ScrollGridsView grids = sv.AddComponent<ScrollGridsView>();
+		grids.pool = sv.AddComponent<SpawnPool>();
+		GameObject entry = Go("code", null);
+		TryteViewLabel tl = entry.AddComponent<TryteViewLabel>();
+		tl.box_collider = entry.AddComponent<BoxCollider>();
+		tl.event_listener = entry.AddComponent<UIEventListener>();
+		tl.drag_scroll = entry.AddComponent<UIDragScrollView>();
+		tl.background = Add<UIMeshCell>("code_bg", entry.transform);
+		((UIMeshCell)tl.background).buttonHeight = 0.5f;
+		tl.label = Label("code_label", entry.transform, "", FontLyne.FontSize.Small);
+		LabelName cn = entry.AddComponent<LabelName>();
+		cn.prefix = "code_";
+		cn.label = tl.label;
+		EngineHost.MakeAsset(entry);
+		grids.prefab = entry.transform;
 		ScrollViewTryte svt = sv.AddComponent<ScrollViewTryte>();
 		svt.scroll_collider = sv.AddComponent<BoxCollider>();
 		sv.AddComponent<UIDragScrollView>().scrollView = codes.scroll_view;
@@ -432,7 +462,7 @@ public static class Scene
 
 		// About
 		s = Page(GSM.GameState.About);
-		//ABOUT about._btn_back = Back("btn_about_back", s, about);
+		about._btn_back = Back("btn_about_back", s, about);
 		At(Label("label_version", s, ""), 1.5f, 3).gameObject.AddComponent<LabelLyneVersion>();
 		At(Label("label_beta_version", s, "", FontLyne.FontSize.Small), 1.5f, 4).gameObject.AddComponent<LabelLyneBetaVersion>();
 	}

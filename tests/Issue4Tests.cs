@@ -41,7 +41,7 @@ public class Issue4Tests
 		s.Click("btn_pause");
 		s.Run("wait 1");
 		s.Click("btn_pause_menu");
-		s.Until("state: Menu\n");
+		s.Until("> LevelSelect\n");
 		Assert.Empty(Cells());
 	}
 

@@ -1,5 +1,4 @@
 // Stand-in for the engine (Unity): Component, Behaviour and MonoBehaviour (life cycle state, coroutines).
-using System;
 using System.Collections;
 
 namespace UnityEngine {

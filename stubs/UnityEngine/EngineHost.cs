@@ -24,8 +24,8 @@ namespace UnityEngine {
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); scenes.Clear(); toDestroy.Clear();
 			loading = null; loadingDepth = 0; inFrame = false;
 			Time.t = 0; Time.deltaTime = 0; Time.frameCount = 0; Time.clock.Restart();
-			Input.down.Clear(); Input.mouse = Input.mouseDown = Input.mouseUp = false;
-			Input.SetMouse(false, Vector3.zero); Input.deviceOrientation = DeviceOrientation.Portrait;
+			Input.down.Clear(); Input.SetMouse(false, Vector3.zero); Input.mouseDown = Input.mouseUp = false;
+			Input.deviceOrientation = DeviceOrientation.Portrait;
 			Screen.SetSize(720, 1280);
 			Application.logCallback = null; Application.isQuitRequested = false; Application.targetFrameRate = -1;
 			Application.persistentDataPath = Application.defaultDataPath;
@@ -86,7 +86,7 @@ namespace UnityEngine {
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { owner = owner, routine = routine };
+			var c = new Coroutine { owner = owner };
 			c.stack.Push(routine);
 			coroutines.Add(c);
 			c.Advance();
@@ -171,15 +171,15 @@ namespace UnityEngine {
 		}
 
 		// Instantiate
-		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation) {
+		internal static Object Clone(Object original) {
 			var src = original as GameObject ?? (original as Component)?.gameObject;
 			if ((object)src == null) { var o = original.Copy(); o.name = original.name + "(Clone)"; return o; }
 			var map = new Dictionary<Object, Object>();
 			var made = new List<Component>();
 			var go = CopyTree(src, null, map, made);
 			go.name = src.name + "(Clone)";
-			go.transform.localPosition = position ?? src.transform.position;
-			go.transform.localRotation = rotation ?? src.transform.rotation;
+			go.transform.localPosition = src.transform.position;
+			go.transform.localRotation = src.transform.rotation;
 			foreach (var kv in map) if (kv.Key is Component c && !(c is Transform)) CopyFields(c, kv.Value, map);
 			foreach (var c in made) Created(c);
 			return map[original];

@@ -25,8 +25,7 @@ namespace UnityEngine {
 
 		public static void Destroy(Object obj) => EngineHost.Destroy(obj);
 		public static void DontDestroyOnLoad(Object target) { }
-		public static T Instantiate<T>(T original) where T : Object => (T)EngineHost.Clone(original, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => EngineHost.Clone(original, position, rotation);
+		public static T Instantiate<T>(T original) where T : Object => (T)EngineHost.Clone(original);
 
 		public static Object FindObjectOfType(Type type) { var a = EngineHost.Find(type, false); return a.Count > 0 ? a[0] : null; }
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));

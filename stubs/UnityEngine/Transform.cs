@@ -1,5 +1,4 @@
 // Stand-in for the engine (Unity): Transform, the parent/child tree with local and world TRS.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
