@@ -19,9 +19,14 @@ public class PanelSlide : MonoBehaviour
 	void Awake()
 	{
 		content.localPosition = Hidden;
-		content.gameObject.SetActive(false);
 		MonoSingleton<GSM>.Instance[GSM.GameState.Pause].EventEnter += SlideIn;
 		MonoSingleton<GSM>.Instance[GSM.GameState.Pause].EventExit += SlideOut;
+	}
+
+	// Not in Awake: the content's parts wake with the scene first.
+	void Start()
+	{
+		content.gameObject.SetActive(false);
 	}
 
 	void SlideIn()

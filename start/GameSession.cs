@@ -172,12 +172,14 @@ public class GameSession
 		if (cam != null) foreach (MeshFilter m in UnityEngine.Object.FindObjectsOfType<MeshFilter>())
 		{
 			Mesh mesh = m.sharedMesh;
-			if (mesh == null || mesh.vertexCount == 0 || !m.gameObject.activeInHierarchy) continue;
+			Renderer r = m.renderer;
+			if (mesh == null || mesh.vertexCount == 0 || !m.gameObject.activeInHierarchy || r != null && !r.enabled || mesh.colors.Length > 0 && mesh.colors[0].a <= 0f) continue;
 			Vector3 sp = cam.WorldToScreenPoint(m.transform.position);
 			if (!OnScreen(sp)) continue;
 			string name = MeshName(m.gameObject);
 			int clone = name.IndexOf("(Clone)");
-			string key = (clone < 0 ? name : name.Substring(0, clone)) + "|" + mesh.vertexCount + "|" + (mesh.colors.Length > 0 ? Colour(mesh.colors[0]) : "-") + (clone < 0 ? "|" + keys.Count : "");
+			int turn = Mathf.RoundToInt(m.transform.rotation.eulerAngles.z) % 360;
+			string key = (clone < 0 ? name : name.Substring(0, clone)) + (turn == 0 ? "" : " r" + turn) + "|" + mesh.vertexCount + "|" + (mesh.colors.Length > 0 ? Colour(mesh.colors[0]) : "-") + (clone < 0 ? "|" + keys.Count : "");
 			if (!centres.ContainsKey(key)) { keys.Add(key); centres[key] = ""; }
 			centres[key] += string.Format(CultureInfo.InvariantCulture, " {0:0},{1:0}", sp.x, sp.y);
 		}

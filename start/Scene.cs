@@ -73,6 +73,10 @@ public static class Scene
 		UIMeshCell down = Add<UIMeshCell>(name + "_down", root.transform);
 		bg.buttonWidth = down.buttonWidth = width;
 		bg.buttonHeight = down.buttonHeight = 1f;
+		// The pressed look is the filled cell: the background-coloured inset hides while pressed.
+		down.buttonSizePixelPad = new IntVector2(-8, -8);
+		bg.color = Assets.palettes[0].GetPositiveColour();
+		down.color = Assets.palettes[0].GetBackgroundColour();
 		Click(bg.gameObject, target, message);
 		T b = root.AddComponent<T>();
 		b.bg = bg;

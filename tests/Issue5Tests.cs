@@ -44,7 +44,7 @@ public class Issue5Tests
 		slide.EventHideAnimFinished += () => hidden++;
 		Assert.DoesNotContain("btn_resume", TestUtil.Clicks(s.Run("screen")));
 
-		s.Click("btn_pause");
+		Assert.DoesNotContain("Exception", s.Click("btn_pause"));
 		Assert.True(slide.isAnimating);
 		s.Run("wait 1");
 		Assert.False(slide.isAnimating);

@@ -1,0 +1,203 @@
+// Issue 7: the start; each job played through GameSession's commands and read from its text view.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static TestUtil;
+
+public class Issue7Tests
+{
+	[Fact]
+	public void TheSplashReachesAReadyMenu()
+	{
+		GameSession s = new GameSession(NewDir());
+		Assert.Contains("state: -\n", s.Run("screen"));
+		string v = s.Until(x => Clicks(x).Contains("btn_begin"), 20);
+		Assert.Contains("state: Menu\n", v);
+		Assert.Equal(new[] { "title_L", "title_Y", "title_N", "title_E", "btn_begin" }, Clicks(v));
+		Assert.DoesNotContain("splash", v);
+	}
+
+	[Fact]
+	public void AFirstStartBeginsLevelOneWithTheTutorialAndSolvingItLoadsTheNext()
+	{
+		GameSession s = Menu();
+		s.Click("btn_begin");
+		string v = s.Until("mesh tutorial_cursor");
+		Assert.Contains("state: Menu > StageSelect > LevelSelect > Game\n", v);
+		s.Solve();
+		Assert.Contains("glamour", s.Run("wait 1"));
+		Assert.Equal("A 02", Label(s.Until("label label_level: "), "label_level"));
+	}
+
+	[Fact]
+	public void BeginOpensStageSelectAndBackReturns()
+	{
+		GameSession s = Menu(Seeded(0));
+		s.Click("btn_begin");
+		string v = s.Until("state: Menu > StageSelect\n");
+		Assert.Equal(new[] { "btn_stages_back", "btn_stage_a", "btn_stage_b", "btn_random_1", "btn_random_2", "btn_random_3" }, Clicks(v));
+		s.Click("btn_stages_back");
+		Assert.Contains("btn_begin", Clicks(s.Until("state: Menu\n")));
+	}
+
+	[Fact]
+	public void LevelSelectMarksACompletedLevelAndStartsTheChosenOne()
+	{
+		GameSession s = Menu(Seeded(0, 2));
+		s.Click("btn_begin");
+		s.Until("state: Menu > StageSelect\n");
+		s.Click("btn_stage_a");
+		string v = s.Until("state: Menu > StageSelect > LevelSelect\n");
+		string[] pressable = v.Split('\n').Where(l => l.StartsWith("mesh btn_level_down ")).Select(l => l.Split(' ')[2]).ToArray();
+		Assert.Equal(24, pressable.Length);
+		Assert.DoesNotContain(Pixel(v, "btn_level03"), pressable);
+		s.Click("btn_level05");
+		Assert.Equal("A 05", Label(s.Until("label label_level: "), "label_level"));
+	}
+
+	[Fact]
+	public void AGeneratedPresetIsPlayedItsLabelShowingSeedAndSize()
+	{
+		GameSession s = Menu(Seeded(0));
+		s.Click("btn_begin");
+		s.Until("state: Menu > StageSelect\n");
+		s.Click("btn_random_1");
+		string seed = Label(s.Until("label label_generation: "), "label_generation");
+		Assert.Matches(@"^Seed: \d+\\n3:4$", seed);
+		s.Solve();
+		string next = Label(s.Until(v => Label(v, "label_generation") != seed), "label_generation");
+		Assert.EndsWith("\\n3:4", next);
+	}
+
+	static GameSession InLevel(string dir)
+	{
+		GameSession s = Menu(dir);
+		s.Click("btn_begin");
+		s.Until("state: Menu > StageSelect\n");
+		s.Click("btn_stage_a");
+		s.Until("state: Menu > StageSelect > LevelSelect\n");
+		s.Click("btn_level01");
+		s.Until("stage: WithinLevel\n");
+		return s;
+	}
+
+	[Fact]
+	public void PauseByEscapeAndSwipeResumeMuteAndBackToTheLevels()
+	{
+		GameSession s = InLevel(Seeded(0));
+		s.Run("key Escape");
+		s.Until("state: Menu > StageSelect > LevelSelect > Game > Pause\n");
+		s.Click("btn_resume");
+		s.Until("state: Menu > StageSelect > LevelSelect > Game\n");
+		s.Run("drag btn_pause 0 100");
+		string v = s.Until("> Pause\n");
+		Assert.Contains("mesh btn_pause_mute", v);
+		s.Click("btn_pause_mute");
+		Assert.True(PlayerPrefsManager.Instance.IsMuted());
+		Assert.Equal(0f, AudioController.GetGlobalVolume());
+		s.Click("btn_pause_menu");
+		s.Until("state: Menu > StageSelect > LevelSelect\n");
+	}
+
+	[Fact]
+	public void TheLastLevelOfAStageEndsInTheRewardAndReturnsToLevelSelect()
+	{
+		GameSession s = InLevel(Seeded(4, Enumerable.Range(1, 24).ToArray()));
+		s.Solve();
+		string v = s.Until("mesh tryte ");
+		Assert.Contains("label reward_palette: Unlocked\\nPalette\\nDusk", s.Until("reward_palette"));
+		Assert.Equal("005", Label(s.Until("label label_tryte_count: 005"), "label_tryte_count"));
+		Assert.Equal(5, TryteManager.Instance.GetTryteCount());
+		s.Until("state: Menu > StageSelect > LevelSelect\n");
+	}
+
+	[Fact]
+	public void TheTitleLettersUnlockDailyPaletteAndAbout()
+	{
+		GameSession s = Menu(Seeded(0));
+		foreach (char c in "NNYYLLEE") s.Click("title_" + c);
+		s.Click("btn_begin");
+		s.Until("state: Menu > StageSelect\n");
+		s.Click("btn_stages_back");
+		string v = s.Until("state: Menu\n");
+		Assert.Equal("020", Label(v, "label_trytes"));
+		Assert.Equal(new[] { "btn_daily", "btn_palette", "btn_about" }, Clicks(v).Intersect(new[] { "btn_daily", "btn_palette", "btn_about", "btn_codes" }));
+	}
+
+	[Fact]
+	public void PaletteSelectChangesThePaletteAndItsTitle()
+	{
+		GameSession s = Menu(Seeded(5));
+		s.Click("btn_palette");
+		string v = s.Until("state: Menu > PaletteSelect\n");
+		Assert.Equal("010", Label(v, "btn_palette_2_label"));
+		s.Click("btn_palette_1");
+		Assert.Equal("Dusk", Label(s.Run("screen"), "label_palette"));
+		Assert.Equal("Dusk", GameView.Instance.currentPalette._name);
+		s.Click("btn_palettes_back");
+		s.Until("state: Menu\n");
+	}
+
+	[Fact]
+	public void TheCodeListOpensListsSelectsShowsGridsAndCloses()
+	{
+		GameSession s = Menu(Seeded(50));
+		s.Click("btn_codes");
+		string v = s.Until("label label_code: Z001");
+		Assert.Equal(50, Clicks(v).Count(c => c.StartsWith("code_")));
+		Assert.Contains("mesh ss_cell0 ", v);
+		s.Click("code_A020");
+		v = s.Run("screen");
+		Assert.Equal("A020", Label(v, "label_code"));
+		Assert.Contains("mesh small_cell0 ", v);
+		Assert.DoesNotContain("mesh ss_cell0 ", v);
+		s.Click("code_X012");
+		Assert.Contains("mesh cs_cell0 ", s.Run("screen"));
+		s.Click("btn_codes_back");
+		s.Until("state: Menu\n");
+	}
+
+	[Fact]
+	public void TheAboutScreenOpensAndEscapeReturns()
+	{
+		GameSession s = Menu(Seeded(5));
+		s.Click("btn_about");
+		string v = s.Until("state: Menu > About\n");
+		Assert.Equal("1.0.6.1", Label(v, "label_version"));
+		s.Run("key Escape");
+		s.Until("state: Menu\n");
+	}
+
+	[Fact]
+	public void TheMenusMuteTogglesAndIsRememberedAfterARestart()
+	{
+		string dir = Seeded(0);
+		GameSession s = Menu(dir);
+		Assert.Contains("mesh btn_mute 578,131 v12 #FFFFFFFF", s.Run("screen"));
+		s.Click("btn_mute");
+		Assert.Contains("mesh btn_mute 578,131 v12 #FFFFFF4D", s.Run("screen"));
+		s = Menu(dir);
+		Assert.Contains("mesh btn_mute 578,131 v12 #FFFFFF4D", s.Run("screen"));
+		Assert.Contains("volume 0", s.Run("wait 10"));
+	}
+
+	[Fact]
+	public void AResizeRefitsTheGridAndAnOrientationChangeTurnsTheCells()
+	{
+		GameSession s = InLevel(Seeded(0));
+		Assert.Equal("360 640", Pixel(s.Run("screen"), "4/shape"));
+		s.Run("size 1280 720");
+		Assert.Equal("640 360", Pixel(s.Until("mesh 4/shape 640,360"), "4/shape"));
+		s.Run("orient LandscapeLeft");
+		Assert.Contains("mesh 4/shape 640,360 r90 ", s.Until(" r90 "));
+	}
+
+	[Fact]
+	public void EscapeOnTheMenuQuits()
+	{
+		GameSession s = Menu();
+		Assert.False(s.Quit);
+		s.Run("key Escape");
+		Assert.True(s.Quit);
+	}
+}
