@@ -24,8 +24,7 @@ public class Issue7Tests
 		s.Click("btn_begin");
 		string v = s.Until("mesh tutorial_cursor");
 		Assert.Contains("state: Menu > StageSelect > LevelSelect > Game\n", v);
-		s.Solve();
-		Assert.Contains("glamour", s.Run("wait 1"));
+		Assert.Contains("play glamour", s.Solve() + s.Run("wait 1"));
 		Assert.Equal("A 02", Label(s.Until("label label_level: "), "label_level"));
 	}
 

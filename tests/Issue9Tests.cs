@@ -30,11 +30,17 @@ public class Issue9Tests
 		return s;
 	}
 
-	// The daily button by the title letters' code, then frame by frame until `until`; the progress label's values.
+	// A fresh player given 20 trytes by the title letters' code, started again so that the menu shows the daily button.
+	static GameSession Unlocked(string dir)
+	{
+		GameSession s = Start(dir);
+		foreach (char c in "NNYYLLEE") s.Click("title_" + c);
+		return Start(dir);
+	}
+
+	// The daily button, then frame by frame until `until`; the progress label's values.
 	static List<string> OpenDaily(GameSession s, string until)
 	{
-		if (!TestUtil.Clicks(s.Run("screen")).Contains("btn_daily"))
-			foreach (char c in "NNYYLLEE") s.Click("title_" + c);
 		s.Until(v => TestUtil.Clicks(v).Contains("btn_daily"));
 		s.Click("btn_daily");
 		List<string> seen = new List<string>();
@@ -63,7 +69,7 @@ public class Issue9Tests
 	[Fact]
 	public void FirstVisitWithServerDown_MakesLocalLevels_ShowsHelpThenTheDay()
 	{
-		GameSession s = Start(TestUtil.NewDir());
+		GameSession s = Unlocked(TestUtil.NewDir());
 		List<string> seen = OpenDaily(s, "state: Menu > DailySelect > DailyQuestion\n");
 		Assert.Equal("100", seen.Last());
 		Assert.Equal(seen.OrderBy(p => p), seen);
@@ -84,7 +90,7 @@ public class Issue9Tests
 		int n = Local[Today] == 1 ? 2 : 1;
 		using (Server(7))
 		{
-			GameSession s = Start(dir);
+			GameSession s = Unlocked(dir);
 			OpenDaily(s, "DailyQuestion\n");
 			s.Click("btn_help_back");
 			AssertStages(Stages(s), n);
@@ -104,7 +110,7 @@ public class Issue9Tests
 	{
 		using (Server(1))
 		{
-			GameSession s = Start(TestUtil.NewDir());
+			GameSession s = Unlocked(TestUtil.NewDir());
 			Assert.Contains(Mixpanel.SentEvents, e => e.Key == "mixpanel_started");
 			OpenDaily(s, "DailyQuestion\n");
 			s.Click("btn_help_back");
