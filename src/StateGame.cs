@@ -180,7 +180,7 @@ public class StateGame : MonoSingleton<StateGame>
     void OnInitLevelEnter()
 	{
         _level_name = string.Empty;
-        string stage_id = MonoSingleton<GSM>.Instance.progression[MonoSingleton<StateGame>.Instance.GetCurrentStage()].stage_id;
+        string stage_id = gameType == GameType.Generate ? string.Empty : MonoSingleton<GSM>.Instance.progression[MonoSingleton<StateGame>.Instance.GetCurrentStage()].stage_id;
         int level_id = GetCurrentLevel()+1;
         string sLevelId = level_id.ToString();
 

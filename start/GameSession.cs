@@ -140,7 +140,7 @@ public class GameSession
 		return p.x >= 0 && p.y >= 0 && p.x <= Screen.width && p.y <= Screen.height;
 	}
 
-	// The text view: states, labels, clickable names and meshes, one a line.
+	// The text view: states, clickable names, labels and meshes, one a line.
 	public static string TextView()
 	{
 		StringBuilder sb = new StringBuilder();
@@ -151,44 +151,51 @@ public class GameSession
 		foreach (BoxCollider c in UnityEngine.Object.FindObjectsOfType<BoxCollider>())
 			if (c.enabled && c.gameObject.activeInHierarchy && Alpha(c.transform) > 0f) clicks.Add(c.name);
 		sb.Append("click: ").Append(string.Join(" ", clicks)).Append('\n');
+		Meshes meshes = new Meshes();
 		foreach (UIWidget w in UnityEngine.Object.FindObjectsOfType<UIWidget>())
 		{
 			if (!w.enabled || !w.gameObject.activeInHierarchy || w.alpha * Alpha(w.transform) <= 0f) continue;
 			UILabel l = w as UILabel;
-			if (l != null)
-			{
-				if (!string.IsNullOrEmpty(l.text)) sb.Append("label ").Append(l.name).Append(": ").Append(l.text.Replace("\n", "\\n")).Append('\n');
-			}
-			else if (w.geometry.verts.size > 0)
-			{
-				Vector2 p = UiPixel(w.transform);
-				sb.AppendFormat(CultureInfo.InvariantCulture, "mesh {0} {1:0},{2:0} v{3} {4}\n", w.name, p.x, p.y, w.geometry.verts.size, Colour(w.geometry.cols[0]));
-			}
+			if (l != null && l.text.Length > 0) sb.Append("label ").Append(l.name).Append(": ").Append(l.text.Replace("\n", "\\n")).Append('\n');
+			else if (l == null && w.geometry.verts.size > 0 && w.geometry.cols[0].a > 0) meshes.Add(w.name, UiPixel(w.transform), w.geometry.verts.size, w.geometry.cols[0], w.transform);
 		}
-		// Pooled copies (named "prefab(Clone)NNN") of one look share a line with all their centres.
-		List<string> keys = new List<string>();
-		Dictionary<string, string> centres = new Dictionary<string, string>();
 		Camera cam = Camera.main;
 		if (cam != null) foreach (MeshFilter m in UnityEngine.Object.FindObjectsOfType<MeshFilter>())
 		{
 			Mesh mesh = m.sharedMesh;
 			Renderer r = m.renderer;
-			if (mesh == null || mesh.vertexCount == 0 || !m.gameObject.activeInHierarchy || r != null && !r.enabled || mesh.colors.Length > 0 && mesh.colors[0].a <= 0f) continue;
-			Vector3 sp = cam.WorldToScreenPoint(m.transform.position);
-			if (!OnScreen(sp)) continue;
-			string name = MeshName(m.gameObject);
-			int clone = name.IndexOf("(Clone)");
-			int turn = Mathf.RoundToInt(m.transform.rotation.eulerAngles.z) % 360;
-			string key = (clone < 0 ? name : name.Substring(0, clone)) + (turn == 0 ? "" : " r" + turn) + "|" + mesh.vertexCount + "|" + (mesh.colors.Length > 0 ? Colour(mesh.colors[0]) : "-") + (clone < 0 ? "|" + keys.Count : "");
-			if (!centres.ContainsKey(key)) { keys.Add(key); centres[key] = ""; }
-			centres[key] += string.Format(CultureInfo.InvariantCulture, " {0:0},{1:0}", sp.x, sp.y);
+			Vector3 p = cam.WorldToScreenPoint(m.transform.position);
+			if (mesh == null || mesh.vertexCount == 0 || !m.gameObject.activeInHierarchy || r != null && !r.enabled || !OnScreen(p)) continue;
+			Color c = mesh.colors.Length > 0 ? mesh.colors[0] : Color.white;
+			if (c.a > 0f) meshes.Add(MeshName(m.gameObject), p, mesh.vertexCount, c, m.transform);
 		}
-		foreach (string k in keys)
+		return sb.Append(meshes).ToString();
+	}
+
+	// Mesh lines "mesh NAME X,Y vN #RRGGBBAA [rDEG]"; pooled copies ("prefab(Clone)NNN") of one look share a line with all their centres.
+	class Meshes
+	{
+		readonly List<string> _keys = new List<string>();
+		readonly Dictionary<string, string> _centres = new Dictionary<string, string>();
+
+		public void Add(string name, Vector2 at, int verts, Color c, Transform t)
 		{
-			string[] p = k.Split('|');
-			sb.Append("mesh ").Append(p[0]).Append(centres[k]).Append(" v").Append(p[1]).Append(' ').Append(p[2]).Append('\n');
+			int clone = name.IndexOf("(Clone)"), turn = Mathf.RoundToInt(t.rotation.eulerAngles.z) % 360;
+			string key = (clone < 0 ? name : name.Substring(0, clone)) + "|" + verts + " " + Colour(c) + (turn == 0 ? "" : " r" + turn) + (clone < 0 ? "|" + _keys.Count : "");
+			if (!_centres.ContainsKey(key)) { _keys.Add(key); _centres[key] = ""; }
+			_centres[key] += string.Format(CultureInfo.InvariantCulture, " {0:0},{1:0}", at.x, at.y);
 		}
-		return sb.ToString();
+
+		public override string ToString()
+		{
+			StringBuilder sb = new StringBuilder();
+			foreach (string k in _keys)
+			{
+				string[] p = k.Split('|');
+				sb.Append("mesh ").Append(p[0]).Append(_centres[k]).Append(" v").Append(p[1]).Append('\n');
+			}
+			return sb.ToString();
+		}
 	}
 
 	// Everything the engine prints goes to the command's result and, as it happens, to the output.

@@ -24,7 +24,6 @@ public static class Scene
 		return Add<T>(typeof(T).Name, null);
 	}
 
-	// Placed on the 4x8 UI grid; the menu screens' grid moves with the view, `custom` stays put.
 	// A prefab of one mesh drawn by T.
 	static Transform Asset<T>(string name) where T : Component
 	{
@@ -36,6 +35,7 @@ public static class Scene
 		return g.transform;
 	}
 
+	// Placed on the 4x8 UI grid; the menu screens' grid moves with the view, `custom` stays put.
 	static T At<T>(T c, float x, float y, bool custom = false) where T : Component
 	{
 		UIGridPosition p = c.gameObject.AddComponent<UIGridPosition>();
@@ -72,7 +72,6 @@ public static class Scene
 		UIMeshCell bg = Add<UIMeshCell>(name, root.transform);
 		UIMeshCell down = Add<UIMeshCell>(name + "_down", root.transform);
 		bg.buttonWidth = down.buttonWidth = width;
-		bg.buttonHeight = down.buttonHeight = 1f;
 		// The pressed look is the filled cell: the background-coloured inset hides while pressed.
 		down.buttonSizePixelPad = new IntVector2(-8, -8);
 		bg.color = Assets.palettes[0].GetPositiveColour();
@@ -313,7 +312,6 @@ public static class Scene
 		slide.content = Go("pause_menu", pv.transform).transform;
 		pauseView.btn_pause = Go("pause", pv.transform).transform;
 		UIMeshCell pauseBg = Add<UIMeshCell>("btn_pause", pauseView.btn_pause);
-		pauseBg.buttonWidth = pauseBg.buttonHeight = 1f;
 		pauseBg.gameObject.AddComponent<BoxCollider>();
 		pauseBg.gameObject.AddComponent<UIEventListener>();
 		PauseButton pb = pauseBg.gameObject.AddComponent<PauseButton>();
@@ -368,6 +366,17 @@ public static class Scene
 		daily._btn_back = Back("btn_daily_back", s, daily);
 		daily._btn_question = At(Button<LyneButton>("btn_daily_help", s, "?", daily.gameObject, "QuestionPressed"), 3, 7).bg.gameObject;
 		At(Label("label_daily_title", s, ""), 1.5f, 0.5f).gameObject.AddComponent<DailyTitle>();
+		// The stage buttons first: on regaining focus they hide before the loading view reports completion.
+		GameObject ds = Go("daily_stages", s);
+		ds.AddComponent<UIPanel>();
+		DailyStageScroll scroll = ds.AddComponent<DailyStageScroll>();
+		scroll.stage_buttons = new GameObject[OnlineManager.MAX_DAILY_STAGES];
+		for (int i = 0; i < scroll.stage_buttons.Length; i++)
+		{
+			LyneButton sb = At(Button<LyneButton>("btn_daily_stage_" + (i + 1), ds.transform, "", null, null), 0.5f + i, 3);
+			sb.gameObject.AddComponent<StageButton>();
+			scroll.stage_buttons[i] = sb.gameObject;
+		}
 		GameObject lp = Go("daily_loading", s);
 		DailyLoadingView load = lp.AddComponent<DailyLoadingView>();
 		load.loading_panel = lp.AddComponent<UIPanel>();
@@ -381,17 +390,7 @@ public static class Scene
 		UILabel progress = At(Label("label_daily_progress", bp.transform, "000"), 1.5f, 4);
 		progress.gameObject.AddComponent<DailyProgressLabel>();
 		load.disable_on_loading_complete = new GameObject[] { load.loading_spinner.gameObject, progress.gameObject };
-		GameObject ds = Go("daily_stages", s);
-		ds.AddComponent<UIPanel>();
-		DailyStageScroll scroll = ds.AddComponent<DailyStageScroll>();
 		scroll.load_view = load;
-		scroll.stage_buttons = new GameObject[OnlineManager.MAX_DAILY_STAGES];
-		for (int i = 0; i < scroll.stage_buttons.Length; i++)
-		{
-			LyneButton sb = At(Button<LyneButton>("btn_daily_stage_" + (i + 1), ds.transform, "", null, null), 0.5f + i, 3);
-			sb.gameObject.AddComponent<StageButton>();
-			scroll.stage_buttons[i] = sb.gameObject;
-		}
 		DailyUpcomingView up = Add<DailyUpcomingView>("daily_upcoming", s);
 		up.loading_view = load;
 		up.label_today = At(Label("label_daily_today", up.transform, "", FontLyne.FontSize.Small), 1.5f, 5);
@@ -451,8 +450,10 @@ public static class Scene
 		tl.box_collider = entry.AddComponent<BoxCollider>();
 		tl.event_listener = entry.AddComponent<UIEventListener>();
 		tl.drag_scroll = entry.AddComponent<UIDragScrollView>();
-		tl.background = Add<UIMeshCell>("code_bg", entry.transform);
-		((UIMeshCell)tl.background).buttonHeight = 0.5f;
+		UIMeshCell codeBg = Add<UIMeshCell>("code_bg", entry.transform);
+		codeBg.buttonWidth = 3f;
+		codeBg.buttonHeight = 0.5f;
+		tl.background = codeBg;
 		tl.label = Label("code_label", entry.transform, "", FontLyne.FontSize.Small);
 		LabelName cn = entry.AddComponent<LabelName>();
 		cn.prefix = "code_";

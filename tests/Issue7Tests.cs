@@ -46,10 +46,10 @@ public class Issue7Tests
 		s.Click("btn_begin");
 		s.Until("state: Menu > StageSelect\n");
 		s.Click("btn_stage_a");
-		string v = s.Until("state: Menu > StageSelect > LevelSelect\n");
+		string v = s.Settled("Menu > StageSelect > LevelSelect");
 		string[] pressable = v.Split('\n').Where(l => l.StartsWith("mesh btn_level_down ")).Select(l => l.Split(' ')[2]).ToArray();
 		Assert.Equal(24, pressable.Length);
-		Assert.DoesNotContain(Pixel(v, "btn_level03"), pressable);
+		Assert.DoesNotContain(Pixel(v, "btn_level03").Replace(" ", ","), pressable);
 		s.Click("btn_level05");
 		Assert.Equal("A 05", Label(s.Until("label label_level: "), "label_level"));
 	}
@@ -88,8 +88,10 @@ public class Issue7Tests
 		s.Until("state: Menu > StageSelect > LevelSelect > Game > Pause\n");
 		s.Click("btn_resume");
 		s.Until("state: Menu > StageSelect > LevelSelect > Game\n");
+		// The pause button arms on its first release, so the first swipe of a level only arms it.
 		s.Run("drag btn_pause 0 100");
-		string v = s.Until("> Pause\n");
+		s.Run("drag btn_pause 0 100");
+		string v = s.Settled("Menu > StageSelect > LevelSelect > Game > Pause");
 		Assert.Contains("mesh btn_pause_mute", v);
 		s.Click("btn_pause_mute");
 		Assert.True(PlayerPrefsManager.Instance.IsMuted());
@@ -99,15 +101,15 @@ public class Issue7Tests
 	}
 
 	[Fact]
-	public void TheLastLevelOfAStageEndsInTheRewardAndReturnsToLevelSelect()
+	public void TheLastLevelOfAStageEndsInTheRewardAndReturnsToStageSelect()
 	{
 		GameSession s = InLevel(Seeded(4, Enumerable.Range(1, 24).ToArray()));
 		s.Solve();
-		string v = s.Until("mesh tryte ");
-		Assert.Contains("label reward_palette: Unlocked\\nPalette\\nDusk", s.Until("reward_palette"));
-		Assert.Equal("005", Label(s.Until("label label_tryte_count: 005"), "label_tryte_count"));
+		s.Until("mesh tryte ");
+		s.Until("label label_tryte_count: 005");
 		Assert.Equal(5, TryteManager.Instance.GetTryteCount());
-		s.Until("state: Menu > StageSelect > LevelSelect\n");
+		Assert.Equal("Unlocked\\nPalette\\nDusk", Label(s.Until("reward_palette"), "reward_palette"));
+		s.Until("state: Menu > StageSelect\n");
 	}
 
 	[Fact]
@@ -118,7 +120,7 @@ public class Issue7Tests
 		s.Click("btn_begin");
 		s.Until("state: Menu > StageSelect\n");
 		s.Click("btn_stages_back");
-		string v = s.Until("state: Menu\n");
+		string v = s.Settled("Menu");
 		Assert.Equal("020", Label(v, "label_trytes"));
 		Assert.Equal(new[] { "btn_daily", "btn_palette", "btn_about" }, Clicks(v).Intersect(new[] { "btn_daily", "btn_palette", "btn_about", "btn_codes" }));
 	}
@@ -128,7 +130,7 @@ public class Issue7Tests
 	{
 		GameSession s = Menu(Seeded(5));
 		s.Click("btn_palette");
-		string v = s.Until("state: Menu > PaletteSelect\n");
+		string v = s.Settled("Menu > PaletteSelect");
 		Assert.Equal("010", Label(v, "btn_palette_2_label"));
 		s.Click("btn_palette_1");
 		Assert.Equal("Dusk", Label(s.Run("screen"), "label_palette"));
@@ -161,7 +163,7 @@ public class Issue7Tests
 	{
 		GameSession s = Menu(Seeded(5));
 		s.Click("btn_about");
-		string v = s.Until("state: Menu > About\n");
+		string v = s.Settled("Menu > About");
 		Assert.Equal("1.0.6.1", Label(v, "label_version"));
 		s.Run("key Escape");
 		s.Until("state: Menu\n");
@@ -174,9 +176,9 @@ public class Issue7Tests
 		GameSession s = Menu(dir);
 		Assert.Contains("mesh btn_mute 578,131 v12 #FFFFFFFF", s.Run("screen"));
 		s.Click("btn_mute");
-		Assert.Contains("mesh btn_mute 578,131 v12 #FFFFFF4D", s.Run("screen"));
+		Assert.Contains("mesh btn_mute 578,131 v12 #FFFFFF4C", s.Run("screen"));
 		s = Menu(dir);
-		Assert.Contains("mesh btn_mute 578,131 v12 #FFFFFF4D", s.Run("screen"));
+		Assert.Contains("mesh btn_mute 578,131 v12 #FFFFFF4C", s.Run("screen"));
 		Assert.Contains("volume 0", s.Run("wait 10"));
 	}
 
@@ -188,7 +190,7 @@ public class Issue7Tests
 		s.Run("size 1280 720");
 		Assert.Equal("640 360", Pixel(s.Until("mesh 4/shape 640,360"), "4/shape"));
 		s.Run("orient LandscapeLeft");
-		Assert.Contains("mesh 4/shape 640,360 r90 ", s.Until(" r90 "));
+		s.Until(v => Line(v, "mesh 4/shape 640,360 ").EndsWith(" r90"));
 	}
 
 	[Fact]

@@ -10,6 +10,7 @@ using Xunit;
 public class Issue9Tests
 {
 	static int Today { get { return ((int)DateTime.Now.DayOfWeek + 6) % 7; } }
+	static string Day { get { return DateTime.Now.ToString("ddd", CultureInfo.InvariantCulture); } }
 	static readonly int[] Local = { 2, 2, 2, 1, 1, 3, 3 };
 
 	// A theme list file of `version` whose set counts differ from the local list's on every day.
@@ -61,9 +62,8 @@ public class Issue9Tests
 
 	static void AssertStages(string v, int n)
 	{
-		string day = DateTime.Now.ToString("ddd", CultureInfo.InvariantCulture);
 		for (int i = 1; i <= 3; i++)
-			Assert.Equal(i <= n ? day + (char)('A' + i - 1) : null, TestUtil.Label(v, "btn_daily_stage_" + i + "_label"));
+			Assert.Equal(i <= n ? Day + (char)('A' + i - 1) : null, TestUtil.Label(v, "btn_daily_stage_" + i + "_label"));
 	}
 
 	[Fact]
@@ -71,6 +71,8 @@ public class Issue9Tests
 	{
 		GameSession s = Unlocked(TestUtil.NewDir());
 		List<string> seen = OpenDaily(s, "state: Menu > DailySelect > DailyQuestion\n");
+		// One step for each level made, 25 a set, rising to 100.
+		Assert.Equal(25 * Local[Today], seen.Count);
 		Assert.Equal("100", seen.Last());
 		Assert.Equal(seen.OrderBy(p => p), seen);
 		s.Click("btn_help_back");
@@ -110,29 +112,30 @@ public class Issue9Tests
 	{
 		using (Server(1))
 		{
-			GameSession s = Unlocked(TestUtil.NewDir());
+			GameSession s = Unlocked(TestUtil.Seeded(0));
 			Assert.Contains(Mixpanel.SentEvents, e => e.Key == "mixpanel_started");
 			OpenDaily(s, "DailyQuestion\n");
 			s.Click("btn_help_back");
-			Stages(s);
+			// Version 1 is not newer than the local list's, which stays.
+			AssertStages(Stages(s), Local[Today]);
 			// The other 24 levels of the first set already played today.
 			for (int l = 1; l < 25; l++) PlayerPrefsManager.Instance.SetDailyLevelComplete(0, l, true);
 			s.Click("btn_daily_stage_1");
-			s.Until("LevelSelect\n");
+			s.Until(v => v.Contains("state: Menu > DailySelect > LevelSelect\n") && TestUtil.Clicks(v).Contains("btn_level01"));
 			s.Click("btn_level01");
+			s.Until("label label_level: " + Day + "A 01\n");
 			s.Solve();
 			s.Until(v => Mixpanel.SentEvents.Any(e => e.Key == "set_complete_daily" && (string)e.Value["set"] == "0"));
 			Assert.True(PlayerPrefsManager.Instance.IsDailyLevelComplete(0, 0));
 			Assert.False(PlayerPrefsManager.Instance.IsLevelComplete(0, 0));
-			s.Until("state: Menu > DailySelect > LevelSelect\n");
+			Stages(s);
 			PlayerPrefs.SetString("daily_date", "01012000");
-			s.Click("btn_levels_back");
-			s.Until("state: Menu > DailySelect\n");
 			s.Click("btn_daily_back");
 			s.Until("state: Menu\n");
 			OpenDaily(s, "state: Menu > DailySelect\n");
 			Assert.False(PlayerPrefsManager.Instance.IsDailyLevelComplete(0, 0));
 			Assert.False(PlayerPrefsManager.Instance.IsDailyStageComplete(0));
+			Stages(s);
 		}
 	}
 }
