@@ -16,18 +16,16 @@ namespace UnityEngine {
 	}
 
 	public static class Random {
-		static uint x, y, z, w;
+		static System.Random _rng;
 		static int _seed;
 		public static int seed {
 			get => _seed;
-			set { _seed = value; x = (uint)value; y = x * 1812433253u + 1; z = y * 1812433253u + 1; w = z * 1812433253u + 1; }
+			set { _seed = value; _rng = new System.Random(value); }
 		}
 		static Random() { seed = 0; }
-		static uint Next() { uint t = x ^ (x << 11); x = y; y = z; z = w; return w = w ^ (w >> 19) ^ t ^ (t >> 8); }
-		public static float value => (Next() & 0x7FFFFF) / 8388607f;
-		public static int Range(int min, int max) =>
-			min < max ? min + (int)(Next() % (uint)(max - min)) : min > max ? min - (int)(Next() % (uint)(min - max)) : min;
-		public static float Range(float min, float max) { float t = value; return min * t + (1 - t) * max; }
+		public static float value => (float)_rng.NextDouble();
+		public static int Range(int min, int max) => min < max ? _rng.Next(min, max) : min;
+		public static float Range(float min, float max) => min + (max - min) * value;
 	}
 
 	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
