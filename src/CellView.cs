@@ -102,7 +102,7 @@ public class CellView : MonoBehaviour {
 	}
 
 	private void StartEndAnimation() {
-		// ANY cells keep their colours at level end.
+		// MULTI cells keep their colours at level end.
 		if(_CellDefinition.type == BoardCell.CellType.MULTI) return;
 		// Tweens from the current colour of vertex 0.
 		_AnimColourHandle = shapeMesh.mesh.colors[0];

@@ -3,7 +3,7 @@ using UnityEngine;
 using Holoville.HOTween;
 
 /// <summary>
-/// A tutorial runs only when the loaded level matches stageID and levelID in a Normal game.
+/// A tutorial runs only when the loaded level matches stageID and levelID in a Stage game.
 /// Subclasses fill in StartTutorial and EndTutorial.
 /// </summary>
 public class Tutorial : MonoBehaviour 
