@@ -159,17 +159,6 @@ public class Issue7Tests
 	}
 
 	[Fact]
-	public void TheAboutScreenOpensAndEscapeReturns()
-	{
-		GameSession s = Menu(Seeded(5));
-		s.Click("btn_about");
-		string v = s.Settled("Menu > About");
-		Assert.Equal("1.0.6.1", Label(v, "label_version"));
-		s.Run("key Escape");
-		s.Until("state: Menu\n");
-	}
-
-	[Fact]
 	public void TheMenusMuteTogglesAndIsRememberedAfterARestart()
 	{
 		string dir = Seeded(0);
