@@ -10,16 +10,9 @@ public class Issue8Tests
 	// Draws the level's solution; what it printed.
 	static string Draw(GameSession s, out int cells)
 	{
-		string view = s.Until("stage: WithinLevel\n"), printed = "";
-		List<List<int>> paths = TestUtil.Paths();
-		cells = paths.Sum(p => p.Count);
-		foreach (List<int> path in paths)
-		{
-			printed += s.Run("down " + TestUtil.Pixel(view, path[0] + "/shape"));
-			foreach (int c in path.Skip(1)) printed += s.Run("move " + TestUtil.Pixel(view, c + "/shape"));
-			printed += s.Run("up");
-		}
-		return printed;
+		s.Until("stage: WithinLevel\n");
+		cells = TestUtil.Paths().Sum(p => p.Count);
+		return s.Solve();
 	}
 
 	static string[] Notes(string printed)
