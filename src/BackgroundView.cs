@@ -1,7 +1,9 @@
-// The background cells drawn behind each menu screen's grid, joined where they neighbour.
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// The background cells drawn behind each menu screen's grid, joined where they neighbour.
+/// </summary>
 public class BackgroundView : MonoSingleton<BackgroundView>
 {
 	public enum CellPadding { Horizontal, Vertical, Both }

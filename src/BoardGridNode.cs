@@ -1,4 +1,6 @@
-// One board cell's crossing count, kept by GameBoard.
+/// <summary>
+/// One board cell's crossing count, kept by GameBoard.
+/// </summary>
 public struct BoardGridNode
 {
 	public int numCrossing;

@@ -1,7 +1,9 @@
-// The C major scale's notes and two modes over them; plays the next note of the current mode.
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// The C major scale's notes and two modes over them; plays the next note of the current mode.
+/// </summary>
 public class CMajorModes {
 
 	readonly MusicNote[] _notes = {

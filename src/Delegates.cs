@@ -1,4 +1,6 @@
-// The game's shared delegate types.
+/// <summary>
+/// The game's shared delegate types.
+/// </summary>
 public class Delegates
 {
 	public delegate void VoidDelegate();

@@ -1,4 +1,6 @@
-// A named FSMState that raises an event for each thing the machine does to it.
+/// <summary>
+/// A named FSMState that raises an event for each thing the machine does to it.
+/// </summary>
 public class EventState : FSMState
 {
 	public string name;

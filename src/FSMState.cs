@@ -1,4 +1,6 @@
-// A state of a FiniteStateMachine; the machine calls these as the stack changes.
+/// <summary>
+/// A state of a FiniteStateMachine; the machine calls these as the stack changes.
+/// </summary>
 public abstract class FSMState
 {
 	public abstract void Enter();

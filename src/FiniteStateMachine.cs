@@ -1,6 +1,8 @@
-// A stack of states: only the top one has focus.
 using System.Collections.Generic;
 
+/// <summary>
+/// A stack of states: only the top one has focus.
+/// </summary>
 public class FiniteStateMachine
 {
 	private Stack<FSMState> _States = new Stack<FSMState>();

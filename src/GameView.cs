@@ -1,8 +1,11 @@
-// The game's view: palettes, cell shapes and meshes, the board's cell views, rewards and the slide between screens.
 using System.Collections.Generic;
 using UnityEngine;
 using Holoville.HOTween;
 
+/// <summary>
+/// The game's view: palettes, cell shapes and meshes, the board's cell views, rewards and the slide
+/// between screens.
+/// </summary>
 public class GameView : MonoSingleton<GameView>
 {
 	public class Shape

@@ -1,6 +1,8 @@
-// Follows the device orientation and tells the views when it changes.
 using UnityEngine;
 
+/// <summary>
+/// Follows the device orientation and tells the views when it changes.
+/// </summary>
 public class InputOrientation : MonoSingleton<InputOrientation>
 {
 	public enum Orientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }

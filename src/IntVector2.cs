@@ -1,4 +1,6 @@
-// An integer grid position or size, copied by value.
+/// <summary>
+/// An integer grid position or size, copied by value.
+/// </summary>
 [System.Serializable]
 public struct IntVector2
 {

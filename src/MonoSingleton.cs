@@ -1,6 +1,8 @@
-// Base of the game's managers: one live component per scene, found on first use, Init run once.
 using UnityEngine;
 
+/// <summary>
+/// Base of the game's managers: one live component per scene, found on first use, Init run once.
+/// </summary>
 public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T>
 {
 	private static T _Instance;

@@ -1,8 +1,11 @@
-// On the pause panel: slides its content up into view when the Pause state is entered and back below the screen (then inactive) when it exits.
 using UnityEngine;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 
+/// <summary>
+/// On the pause panel: slides its content up into view when the Pause state is entered and back
+/// below the screen (then inactive) when it exits.
+/// </summary>
 public class PanelSlide : MonoBehaviour
 {
 	public Transform content;

@@ -1,6 +1,9 @@
-// The player's records (first boot, mute, campaign and daily progress), kept in the engine's PlayerPrefs.
 using UnityEngine;
 
+/// <summary>
+/// The player's records (first boot, mute, campaign and daily progress), kept in the engine's
+/// PlayerPrefs.
+/// </summary>
 public class PlayerPrefsManager : MonoSingleton<PlayerPrefsManager> {
 
 	public override void Init() {

@@ -1,7 +1,10 @@
-// On the code list's scroll view: one pooled TryteViewLabel entry per found code, down the list from the top of the clip.
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// On the code list's scroll view: one pooled TryteViewLabel entry per found code, down the list
+/// from the top of the clip.
+/// </summary>
 public class ScrollGridsView : MonoBehaviour
 {
 	public SpawnPool pool;

@@ -1,8 +1,10 @@
-// XML (de)serialization of data objects, and saving them under the persistent data path.
 using System.IO;
 using System.Xml.Serialization;
 using UnityEngine;
 
+/// <summary>
+/// XML (de)serialization of data objects, and saving them under the persistent data path.
+/// </summary>
 public static class SerializeHelper
 {
 	public static string SerializeObject(object a_Obj)

@@ -1,6 +1,9 @@
-// On a LyneButton of the daily screen: shows its stage's id, and its click opens that stage's level select.
 using UnityEngine;
 
+/// <summary>
+/// On a LyneButton of the daily screen: shows its stage's id, and its click opens that stage's
+/// level select.
+/// </summary>
 public class StageButton : MonoBehaviour
 {
 	public StateGame.GameType gameType;

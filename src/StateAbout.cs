@@ -1,7 +1,10 @@
-// The About screen (the version labels): slides in from the menu, and its back button or Escape slides it up and pops back to the menu.
 using UnityEngine;
 using System.Collections.Generic;
 
+/// <summary>
+/// The About screen (the version labels): slides in from the menu, and its back button or Escape
+/// slides it up and pops back to the menu.
+/// </summary>
 public class StateAbout : MonoBehaviour
 {
 	public GameObject _btn_back;

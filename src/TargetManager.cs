@@ -1,6 +1,9 @@
-// Turns the player's touches into one path per cell type and keeps GameBoard's crossing counters in step.
 using UnityEngine;
 
+/// <summary>
+/// Turns the player's touches into one path per cell type and keeps GameBoard's crossing counters
+/// in step.
+/// </summary>
 public class TargetManager : MonoSingleton<TargetManager> {
 
 	public delegate void CellDelegate(IntVector2 a_Cell);

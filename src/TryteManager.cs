@@ -1,6 +1,9 @@
-// The player's tryte count (kept in PlayerPrefs), the code table and the order in which trytes unlock its codes.
 using UnityEngine;
 
+/// <summary>
+/// The player's tryte count (kept in PlayerPrefs), the code table and the order in which trytes
+/// unlock its codes.
+/// </summary>
 public class TryteManager : MonoSingleton<TryteManager> {
 
 	public enum TryteBits { kSS = 0, kCellSmall = 11, kCellLarge = 12, kBitSmall = 13, kZ = 14 }

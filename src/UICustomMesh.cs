@@ -1,6 +1,9 @@
-// Base of the UI widgets whose geometry a subclass builds in OnFill, sized in cells of the UI's 4x8 grid.
 using UnityEngine;
 
+/// <summary>
+/// Base of the UI widgets whose geometry a subclass builds in OnFill, sized in cells of the UI's
+/// 4x8 grid.
+/// </summary>
 public class UICustomMesh : UIWidget
 {
 	// One cell of the 4x8 grid in pixels; 50 until the UI root's UIUtil has its sizes.

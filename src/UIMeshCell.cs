@@ -1,6 +1,8 @@
-// A button-sized rectangle: buttonWidth by buttonHeight grid cells plus buttonSizePixelPad pixels.
 using UnityEngine;
 
+/// <summary>
+/// A button-sized rectangle: buttonWidth by buttonHeight grid cells plus buttonSizePixelPad pixels.
+/// </summary>
 public class UIMeshCell : UICustomMesh
 {
 	public float buttonWidth = 1f;

@@ -1,6 +1,8 @@
-// A rectangle of scale_vec grid cells (the code hints' line segments).
 using UnityEngine;
 
+/// <summary>
+/// A rectangle of scale_vec grid cells (the code hints' line segments).
+/// </summary>
 public class UIMeshRect2 : UICustomMesh
 {
 	public Vector2 scale_vec = Vector2.one;

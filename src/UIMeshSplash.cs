@@ -1,6 +1,9 @@
-// A rectangle of scale_vec pixels in custom_colour times the widget's alpha (splash and code screen backdrops).
 using UnityEngine;
 
+/// <summary>
+/// A rectangle of scale_vec pixels in custom_colour times the widget's alpha (splash and code
+/// screen backdrops).
+/// </summary>
 public class UIMeshSplash : UICustomMesh
 {
 	public Color custom_colour = Color.white;

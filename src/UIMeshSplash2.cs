@@ -1,6 +1,8 @@
-// The splash's loading bar: scale_x half cells long, a tenth of a cell thick, in custom_colour.
 using UnityEngine;
 
+/// <summary>
+/// The splash's loading bar: scale_x half cells long, a tenth of a cell thick, in custom_colour.
+/// </summary>
 public class UIMeshSplash2 : UICustomMesh
 {
 	public Color custom_colour = Color.white;

@@ -1,6 +1,8 @@
-// A triangle half a grid cell wide, pointing up (the tryte icon and the toggle's triangles).
 using UnityEngine;
 
+/// <summary>
+/// A triangle half a grid cell wide, pointing up (the tryte icon and the toggle's triangles).
+/// </summary>
 public class UIMeshTri : UICustomMesh
 {
 	public override void OnFill(BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols)

@@ -1,6 +1,9 @@
-// On the UI root: pixel sizes of world units and grid cells, and world to UI pixel positions (origin at the screen centre).
 using UnityEngine;
 
+/// <summary>
+/// On the UI root: pixel sizes of world units and grid cells, and world to UI pixel positions
+/// (origin at the screen centre).
+/// </summary>
 public class UIUtil : MonoBehaviour
 {
 	public event Delegates.VoidDelegate EventSizesSetUp;

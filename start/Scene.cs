@@ -3,7 +3,7 @@ using UnityEngine;
 
 public static class Scene
 {
-	public const string Main = "Lyne";
+	public const string Main = "Main";
 	static bool _localHost;
 	static Transform _ui;
 	static GameView _view;
@@ -427,21 +427,21 @@ public static class Scene
 		Transform gr = At(Go("codes_grid", pu.transform).transform, 2.5f, 6.75f, true);
 		TryteGridSmall small = Add<TryteGridSmall>("grid_small", gr);
 		small.cells = Rects("small_cell", 6, small.transform);
-		small.lynes = Rects("small_lyne", 9, small.transform);
+		small.lynes = Rects("small_line", 9, small.transform);
 		TryteGridLarge large = Add<TryteGridLarge>("grid_large", gr);
 		large.cells = Rects("large_cell", 9, large.transform);
-		large.lynes = Rects("large_lyne", 16, large.transform);
+		large.lynes = Rects("large_line", 16, large.transform);
 		TryteGridHintSS ss = Add<TryteGridHintSS>("grid_ss", gr);
 		ss.cells = Rects("ss_cell", 6, ss.transform);
-		ss.lynes = Rects("ss_lyne", 9, ss.transform);
+		ss.lynes = Rects("ss_line", 9, ss.transform);
 		TryteGridHintCellSmall cs = Add<TryteGridHintCellSmall>("grid_cell_small", gr);
 		cs.cells = Rects("cs_cell", 6, cs.transform);
 		TryteGridHintCellLarge cl = Add<TryteGridHintCellLarge>("grid_cell_large", gr);
 		cl.cells = Rects("cl_cell", 9, cl.transform);
 		TryteGridHintBitSmall bs = Add<TryteGridHintBitSmall>("grid_bit_small", gr);
-		bs.lynes = Rects("bs_lyne", 9, bs.transform);
+		bs.lynes = Rects("bs_line", 9, bs.transform);
 		TryteGridHintBitLarge bl = Add<TryteGridHintBitLarge>("grid_bit_large", gr);
-		bl.lynes = Rects("bl_lyne", 16, bl.transform);
+		bl.lynes = Rects("bl_line", 16, bl.transform);
 		GameObject sv = Go("codes_list", cr.transform);
 		UIPanel svPanel = sv.AddComponent<UIPanel>();
 		codes.scroll_view = sv.AddComponent<UIScrollView>();
