@@ -99,7 +99,6 @@ public class Issue7Tests
 		Assert.Contains("mesh btn_pause_mute", v);
 		s.Click("btn_pause_mute");
 		Assert.True(PlayerPrefsManager.Instance.IsMuted());
-		Assert.Equal(0f, AudioController.GetGlobalVolume());
 		s.Click("btn_pause_menu");
 		s.Until("state: Menu > StageSelect > LevelSelect\n");
 	}

@@ -39,8 +39,6 @@ public class AudioController : MonoBehaviour
 		categories.Add(category);
 	}
 
-	public static float GetGlobalVolume() { return _volume; }
-
 	public static void SetGlobalVolume(float volume) { _volume = volume; }
 
 	public static AudioObject Play(string audioID) { return Play(audioID, null); }

@@ -40,7 +40,6 @@ namespace Holoville.HOTween
 		{
 			if (driver == null) {
 				var go = new GameObject("HOTween");
-				Object.DontDestroyOnLoad(go);
 				driver = go.AddComponent<HOTweenComponent>();
 			}
 			tweens.Add(t);

@@ -58,7 +58,7 @@ public class UIWidget : MonoBehaviour
 
 public class UIBasicSprite : UIWidget
 {
-	public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
+	public enum Type { Simple, Sliced, Filled }
 	public Type type;
 
 	// One quad of width x height around the pivot (centre).
@@ -83,7 +83,7 @@ public class UISprite : UIBasicSprite
 
 public class UILabel : UIWidget
 {
-	public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
+	public enum Overflow { ShrinkContent, ResizeFreely }
 	public enum Crispness { Never, OnDesktop, Always }
 
 	public Overflow overflowMethod;

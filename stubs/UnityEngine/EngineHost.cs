@@ -172,8 +172,7 @@ namespace UnityEngine {
 
 		// Instantiate
 		internal static Object Clone(Object original) {
-			var src = original as GameObject ?? (original as Component)?.gameObject;
-			if ((object)src == null) { var o = original.Copy(); o.name = original.name + "(Clone)"; return o; }
+			var src = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<Object, Object>();
 			var made = new List<Component>();
 			var go = CopyTree(src, null, map, made);

@@ -7,12 +7,11 @@ namespace UnityEngine {
 		internal readonly List<Component> components = new List<Component>();
 		internal bool active = true, asset;
 
-		public GameObject(string name, params Type[] components) {
+		public GameObject(string name) {
 			this.name = name;
 			transform = new Transform();
 			Attach(transform);
 			EngineHost.objects.Add(this);
-			foreach (var t in components) AddComponent(t);
 		}
 
 		public Transform transform { get; private set; }
@@ -44,15 +43,15 @@ namespace UnityEngine {
 		public T GetComponent<T>() { foreach (var c in components) if (c is T t) return t; return default; }
 		public Component GetComponent(Type type) { foreach (var c in components) if (type.IsInstanceOfType(c)) return c; return null; }
 		public T GetComponentInChildren<T>() { var a = GetComponentsInChildren<T>(); return a.Length > 0 ? a[0] : default; }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) {
+		public T[] GetComponentsInChildren<T>() {
 			var l = new List<T>();
-			Collect(transform, l, includeInactive);
+			Collect(transform, l);
 			return l.ToArray();
 		}
-		static void Collect<T>(Transform t, List<T> l, bool inactive) {
-			if (!inactive && !t.gameObject.activeInHierarchy) return;
+		static void Collect<T>(Transform t, List<T> l) {
+			if (!t.gameObject.activeInHierarchy) return;
 			foreach (var c in t.gameObject.components) if (c is T x) l.Add(x);
-			foreach (var ch in t.children) Collect(ch, l, inactive);
+			foreach (var ch in t.children) Collect(ch, l);
 		}
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>

@@ -24,7 +24,6 @@ namespace UnityEngine {
 		internal Object Copy() => (Object)MemberwiseClone();
 
 		public static void Destroy(Object obj) => EngineHost.Destroy(obj);
-		public static void DontDestroyOnLoad(Object target) { }
 		public static T Instantiate<T>(T original) where T : Object => (T)EngineHost.Clone(original);
 
 		public static Object FindObjectOfType(Type type) { var a = EngineHost.Find(type, false); return a.Count > 0 ? a[0] : null; }

@@ -11,23 +11,16 @@ namespace UnityEngine {
 		public static Camera main {
 			get { foreach (Camera c in EngineHost.Find(typeof(Camera), false)) if (c.enabled && c.tag == "MainCamera") return c; return null; }
 		}
-		float Half(float z) => orthographic ? orthographicSize : z * (float)Math.Tan(30 * Mathf.Deg2Rad);
 		public Vector3 ScreenToWorldPoint(Vector3 p) {
-			float h = Half(p.z);
+			float h = orthographicSize;
 			var l = new Vector3((p.x / pixelWidth * 2 - 1) * h * aspect, (p.y / pixelHeight * 2 - 1) * h, p.z);
 			return transform.position + transform.rotation * l;
 		}
 		public Vector3 WorldToScreenPoint(Vector3 p) {
 			var l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
-			float h = Half(l.z);
+			float h = orthographicSize;
 			return new Vector3((l.x / (h * aspect) + 1) * 0.5f * pixelWidth, (l.y / h + 1) * 0.5f * pixelHeight, l.z);
 		}
-	}
-
-	public struct Bounds {
-		public Vector3 center { get; set; }
-		public Vector3 size { get; set; }
-		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
 	}
 
 	public class Collider : Component {
@@ -71,7 +64,6 @@ namespace UnityEngine {
 		Vector3[] _vertices = new Vector3[0];
 		int[] _triangles = new int[0];
 		Color[] _colors = new Color[0];
-		Vector2[] _uv = new Vector2[0];
 
 		static T[] Copy<T>(T[] a) => a == null ? new T[0] : (T[])a.Clone();
 		public int vertexCount => _vertices.Length;
@@ -81,7 +73,6 @@ namespace UnityEngine {
 				foreach (int i in _triangles) if (i >= (value?.Length ?? 0)) { Debug.LogError("Mesh.vertices is too small. The supplied vertex array has less vertices than are referenced by the triangles array."); return; }
 				_vertices = Copy(value);
 				if (_colors.Length > 0) Array.Resize(ref _colors, _vertices.Length);
-				if (_uv.Length > 0) Array.Resize(ref _uv, _vertices.Length);
 			}
 		}
 		public int[] triangles {
@@ -97,22 +88,6 @@ namespace UnityEngine {
 			return false;
 		}
 		public Color[] colors { get => Copy(_colors); set { if (Fits(value, "colors")) _colors = Copy(value); } }
-		public Color32[] colors32 {
-			get => Array.ConvertAll(_colors, c => (Color32)c);
-			set { if (Fits(value, "colors32")) _colors = value == null ? new Color[0] : Array.ConvertAll(value, c => (Color)c); }
-		}
-		public Vector2[] uv { get => Copy(_uv); set { if (Fits(value, "uv")) _uv = Copy(value); } }
-		public void Clear() { _vertices = new Vector3[0]; _triangles = new int[0]; _colors = new Color[0]; _uv = new Vector2[0]; }
-		public Bounds bounds {
-			get {
-				if (_vertices.Length == 0) return new Bounds();
-				Vector3 min = _vertices[0], max = min;
-				foreach (var v in _vertices) {
-					min = new Vector3(Math.Min(min.x, v.x), Math.Min(min.y, v.y), Math.Min(min.z, v.z));
-					max = new Vector3(Math.Max(max.x, v.x), Math.Max(max.y, v.y), Math.Max(max.z, v.z));
-				}
-				return new Bounds((min + max) * 0.5f, max - min);
-			}
-		}
+		public void Clear() { _vertices = new Vector3[0]; _triangles = new int[0]; _colors = new Color[0]; }
 	}
 }

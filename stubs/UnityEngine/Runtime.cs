@@ -79,7 +79,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum RuntimePlatform { WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { WindowsPlayer = 2, LinuxPlayer = 13 }
 
 	public static class Application {
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);

@@ -10,18 +10,16 @@ namespace UnityEngine {
 		public Quaternion localRotation { get; set; } = Quaternion.identity;
 		public Vector3 localScale { get; set; } = Vector3.one;
 
-		public Transform parent { get => _parent; set => SetParent(value, true); }
-		public void SetParent(Transform p, bool worldPositionStays = true) {
+		public Transform parent { get => _parent; set => SetParent(value); }
+		void SetParent(Transform p) {
 			Vector3 pos = position, scale = lossyScale; Quaternion rot = rotation;
 			bool was = gameObject.activeInHierarchy;
 			_parent?.children.Remove(this);
 			_parent = p;
 			p?.children.Add(this);
-			if (worldPositionStays) {
-				position = pos; rotation = rot;
-				if ((object)p != null) { var s = p.lossyScale; scale = new Vector3(scale.x / s.x, scale.y / s.y, scale.z / s.z); }
-				localScale = scale;
-			}
+			position = pos; rotation = rot;
+			if ((object)p != null) { var s = p.lossyScale; scale = new Vector3(scale.x / s.x, scale.y / s.y, scale.z / s.z); }
+			localScale = scale;
 			if (was != gameObject.activeInHierarchy) EngineHost.ActiveChanged(gameObject, !was);
 		}
 
@@ -38,6 +36,5 @@ namespace UnityEngine {
 			get => (object)_parent == null ? localRotation : _parent.rotation * localRotation;
 			set => localRotation = (object)_parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
 		}
-		public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
 	}
 }
