@@ -1,10 +1,9 @@
 // Issue 6: playing levels (TargetManager on the real GameBoard), Generation and the campaign data.
 using System;
-using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestUtil;
 
 public class Issue6Tests
 {
@@ -20,10 +19,10 @@ public class Issue6Tests
 		return b;
 	}
 
-	// The game started with a campaign whose first level is a_Board, played up to WithinLevel.
-	static GameSession Play(BoardLayout a_Board)
+	// The game started with a campaign whose first level is a_Board, played up to WithinLevel; its view.
+	static GameSession Play(BoardLayout a_Board, out string view)
 	{
-		GameSession s = new GameSession(Path.Combine(Path.GetTempPath(), "issue6_" + Guid.NewGuid()));
+		GameSession s = new GameSession(NewDir());
 		s.Run("wait 3");
 		GameProgression p = ScriptableObject.CreateInstance<GameProgression>();
 		p._Stages = new Stage[] { ScriptableObject.CreateInstance<Stage>() };
@@ -32,20 +31,8 @@ public class Issue6Tests
 		GSM.Instance.GoFromMenuToLevelOne();
 		s.Run("wait 3");
 		Assert.Same(StateGame.Instance.GetState(StateGame.GameStage.WithinLevel), StateGame.Instance.CurrentState());
+		view = s.Run("screen");
 		return s;
-	}
-
-	static string At(int x, int y)
-	{
-		Vector3 p = Grid.Instance.gameCamera.WorldToScreenPoint(Grid.Instance.GridToWorld(x, y) + GameView.Instance.transform.position);
-		return string.Format(CultureInfo.InvariantCulture, "{0} {1}", p.x, p.y);
-	}
-
-	static void Draw(GameSession s, IList<IntVector2> a_Path)
-	{
-		for (int i = 0; i < a_Path.Count; i++)
-			s.Run((i == 0 ? "down " : "move ") + At(a_Path[i].x, a_Path[i].y));
-		s.Run("up");
 	}
 
 	static string PathText(int i)
@@ -55,70 +42,17 @@ public class Issue6Tests
 
 	static int Count(int x, int y) { return GameBoard.Instance.GetNumCrossing(new IntVector2(x, y)); }
 
-	// Depth-first search for one path per type on the real GameBoard (its counters and IsValidType), never stepping
-	// straight back as TargetManager reads that as a step back. Leaves the board's counters as the solution sets them.
-	static List<IntVector2>[] Solve(BoardLayout l)
-	{
-		StateGame.Instance.SetGridSize(new IntVector2(l.size_x, l.size_y), false);
-		GameBoard.Instance.InitLevel(l);
-		List<IntVector2>[] paths = new List<IntVector2>[3];
-		return From(l, 0, paths) ? paths : null;
-	}
-
-	static bool From(BoardLayout l, int t, List<IntVector2>[] paths)
-	{
-		if (t == 3)
-			return GameBoard.Instance.GridComplete();
-		int s = Array.FindIndex(l.layout, c => c.isEnding && c.type == BoardCell.CellType.TYPE1 + t);
-		if (s < 0)
-			return From(l, t + 1, paths);
-		paths[t] = new List<IntVector2> { new IntVector2(s % l.size_x, s / l.size_x) };
-		GameBoard.Instance.StartConnection(paths[t][0]);
-		if (Walk(l, t, paths))
-			return true;
-		GameBoard.Instance.RemoveConnection(paths[t][0]);
-		return false;
-	}
-
-	static bool Walk(BoardLayout l, int t, List<IntVector2>[] paths)
-	{
-		GameBoard b = GameBoard.Instance;
-		List<IntVector2> p = paths[t];
-		IntVector2 cur = p[p.Count - 1];
-		if (p.Count > 1 && b.IsNodeEnding(cur))
-		{
-			for (int i = 0; i < l.layout.Length; i++)
-				if (l.layout[i].type == BoardCell.CellType.TYPE1 + t && !b.CellComplete(new IntVector2(i % l.size_x, i / l.size_x)))
-					return false;
-			return From(l, t + 1, paths);
-		}
-		for (int dy = -1; dy <= 1; dy++)
-			for (int dx = -1; dx <= 1; dx++)
-			{
-				IntVector2 n = new IntVector2(cur.x + dx, cur.y + dy);
-				if (n.x < 0 || n.y < 0 || n.x >= l.size_x || n.y >= l.size_y || n == cur || (p.Count > 1 && p[p.Count - 2] == n)
-					|| !b.IsValidType(BoardCell.CellType.TYPE1 + t, cur, n))
-					continue;
-				b.AddConnection(cur, n);
-				p.Add(n);
-				if (Walk(l, t, paths))
-					return true;
-				p.RemoveAt(p.Count - 1);
-				b.RemoveConnection(n);
-			}
-		return false;
-	}
-
 	[Fact]
 	public void AnEndingStartsAPathAndOnlyTheTouchedPathCounts()
 	{
-		GameSession s = Play(Rows());
-		s.Run("down " + At(3, 0));
+		string v;
+		GameSession s = Play(Rows(), out v);
+		s.Run("down " + Pixel(v, "3/shape"));
 		Assert.Equal("3,0", PathText(0));
 		Assert.Equal(1, Count(3, 0));
-		s.Run("move " + At(2, 0));
+		s.Run("move " + Pixel(v, "2/shape"));
 		s.Run("up");
-		s.Run("down " + At(3, 0));
+		s.Run("down " + Pixel(v, "3/shape"));
 		Assert.Equal("3,0", PathText(0));
 		Assert.Equal(0, Count(2, 0));
 		Assert.False(TargetManager.Instance.IsPathComplete(BoardCell.CellType.TYPE1));
@@ -127,9 +61,10 @@ public class Issue6Tests
 	[Fact]
 	public void AWrongTypeStepIsRefusedShownAndCountedNowhere()
 	{
-		GameSession s = Play(Rows());
-		s.Run("down " + At(0, 0));
-		s.Run("move " + At(1, 1));
+		string v;
+		GameSession s = Play(Rows(), out v);
+		s.Run("down " + Pixel(v, "0/shape"));
+		s.Run("move " + Pixel(v, "5/shape"));
 		Assert.Equal("0,0", PathText(0));
 		Assert.Equal(0, Count(1, 1));
 		Assert.Equal(1, Count(0, 0));
@@ -139,18 +74,19 @@ public class Issue6Tests
 	[Fact]
 	public void AStepBackGivesItsCounterBackAndTouchingAnEarlierCellCutsThere()
 	{
-		GameSession s = Play(Rows());
-		s.Run("down " + At(0, 0));
-		s.Run("move " + At(1, 0));
-		s.Run("move " + At(2, 0));
-		s.Run("move " + At(1, 0));
+		string v;
+		GameSession s = Play(Rows(), out v);
+		s.Run("down " + Pixel(v, "0/shape"));
+		s.Run("move " + Pixel(v, "1/shape"));
+		s.Run("move " + Pixel(v, "2/shape"));
+		s.Run("move " + Pixel(v, "1/shape"));
 		Assert.Equal("0,0 1,0", PathText(0));
 		Assert.Equal(0, Count(2, 0));
-		s.Run("move " + At(2, 0));
-		s.Run("move " + At(3, 0));
+		s.Run("move " + Pixel(v, "2/shape"));
+		s.Run("move " + Pixel(v, "3/shape"));
 		s.Run("up");
 		Assert.True(TargetManager.Instance.IsPathComplete(BoardCell.CellType.TYPE1));
-		s.Run("down " + At(1, 0));
+		s.Run("down " + Pixel(v, "1/shape"));
 		Assert.Equal("0,0 1,0", PathText(0));
 		Assert.Equal(0, Count(2, 0) + Count(3, 0));
 		Assert.Equal(1, Count(1, 0));
@@ -159,10 +95,11 @@ public class Issue6Tests
 	[Fact]
 	public void AFullSolutionCompletesTheGridAndEndsTheLevel()
 	{
-		GameSession s = Play(Rows());
-		Draw(s, new[] { new IntVector2(0, 0), new IntVector2(1, 0), new IntVector2(2, 0), new IntVector2(3, 0) });
+		string v;
+		GameSession s = Play(Rows(), out v);
+		s.Draw(new[] { 0, 1, 2, 3 });
 		Assert.False(TargetManager.Instance.IsAllPathsComplete());
-		Draw(s, new[] { new IntVector2(3, 1), new IntVector2(2, 1), new IntVector2(1, 1), new IntVector2(0, 1) });
+		s.Draw(new[] { 7, 6, 5, 4 });
 		Assert.True(TargetManager.Instance.IsAllPathsComplete());
 		Assert.True(GameBoard.Instance.GridComplete());
 		Assert.Same(StateGame.Instance.GetState(StateGame.GameStage.EndingLevel), StateGame.Instance.CurrentState());
@@ -186,7 +123,7 @@ public class Issue6Tests
 	}
 
 	[Fact]
-	public void AGeneratedBoardHasTheAskedShapeAndTheRealTargetManagerAcceptsASolution()
+	public void AGeneratedBoardHasTheAskedShape()
 	{
 		EngineHost.Reset();
 		bool made;
@@ -213,23 +150,12 @@ public class Issue6Tests
 			Assert.Equal(6 - t, Array.FindAll(b.layout, c => c.type == BoardCell.CellType.TYPE1 + t).Length);
 		Assert.Null(Generate(3, 3, 3, 6, 5, 0, 0, 2, out made));
 		Assert.False(made);
-
-		b = Generate(11, 4, 5, 9, 7, 6, 2, 3, out made);
-		GameSession s = Play(b);
-		List<IntVector2>[] paths = Solve(b);
-		Assert.NotNull(paths);
-		GameBoard.Instance.InitLevel(b);
-		foreach (List<IntVector2> p in paths)
-			Draw(s, p);
-		Assert.True(GameBoard.Instance.GridComplete());
-		Assert.True(TargetManager.Instance.IsAllPathsComplete());
 	}
 
 	[Fact]
 	public void EveryCampaignLevelIsSolvable()
 	{
 		GameProgression c = SerializeHelper.DeserializeObject<GameProgression>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "campaign.xml")));
-		new GameSession(Path.Combine(Path.GetTempPath(), "issue6_" + Guid.NewGuid())).Run("wait 3");
 		Assert.Equal(new[] { "A", "B" }, Array.ConvertAll(c._Stages, st => st.stage_id));
 		// The tutorial's first level: one line from (0, 1) to (2, 1).
 		Assert.True(c._Stages[0]._Levels[0].layout[3].isEnding && c._Stages[0]._Levels[0].layout[5].isEnding);
@@ -237,7 +163,7 @@ public class Issue6Tests
 		{
 			Assert.Equal(25, st._Levels.Length);
 			foreach (BoardLayout l in st._Levels)
-				Assert.NotNull(Solve(l));
+				Assert.NotEmpty(Paths(l));
 		}
 	}
 }

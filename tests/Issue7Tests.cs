@@ -1,5 +1,6 @@
 // Issue 7: the start; each job played through GameSession's commands and read from its text view.
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using static TestUtil;
@@ -21,15 +22,35 @@ public class Issue7Tests
 		Assert.DoesNotContain("splash", v);
 	}
 
+	// The notes a drawing played, in order.
+	static string[] Notes(string printed)
+	{
+		return Regex.Matches(printed, @"play (note_\w+) \(_scale\)").Select(m => m.Groups[1].Value).ToArray();
+	}
+
+	// Each cell drawn plays the next note of the level's mode; the end theme fades them.
 	[Fact]
-	public void AFirstStartBeginsLevelOneWithTheTutorialAndSolvingItLoadsTheNext()
+	public void AFirstStartBeginsLevelOneWithTheTutorialAndSolvingItPlaysItsNotesAndLoadsTheNext()
 	{
 		GameSession s = Menu();
 		s.Click("btn_begin");
 		string v = s.Until("mesh tutorial_cursor");
 		Assert.Contains("state: Menu > StageSelect > LevelSelect > Game\n", v);
-		Assert.Contains("play glamour", s.Solve() + s.Run("wait 1"));
+		string printed = s.Solve();
+		string[] notes = Notes(printed);
+		Assert.Equal(Paths(Board()).Sum(p => p.Count), notes.Length);
+		Assert.Equal("note_c4", notes[0]);
+		Assert.DoesNotContain("note_d5", notes);
+		Assert.Contains("play glamour", printed);
+		Assert.Contains("fade note_", printed);
 		Assert.Equal("A 02", Label(s.Until("label label_level: "), "label_level"));
+
+		s.Until("stage: WithinLevel\n");
+		int cells = Paths(Board()).Sum(p => p.Count);
+		notes = Notes(s.Solve());
+		Assert.Equal(cells, notes.Length);
+		Assert.Equal("note_d4", notes[0]);
+		Assert.DoesNotContain("note_c4", notes);
 	}
 
 	[Fact]
@@ -74,7 +95,12 @@ public class Issue7Tests
 
 	static GameSession InLevel(string dir)
 	{
-		GameSession s = Menu(dir);
+		return InLevel(Menu(dir));
+	}
+
+	// From the menu to stage A's first level.
+	static GameSession InLevel(GameSession s)
+	{
 		s.Click("btn_begin");
 		s.Until("state: Menu > StageSelect\n");
 		s.Click("btn_stage_a");
@@ -150,6 +176,9 @@ public class Issue7Tests
 		Assert.Equal(Hex(p.GetBackgroundColour()), Colour(v, "btn_palettes_back_down"));
 		s.Click("btn_palettes_back");
 		s.Until("state: Menu\n");
+		// A level begun after the swap draws its cells in the new palette (cell 4 of level one is TYPE1).
+		v = InLevel(s).Run("screen");
+		Assert.Equal("#" + ColorUtility.ToHtmlStringRGBA(p.GetCellColour(BoardCell.CellType.TYPE1)), Colour(v, "4/shape"));
 	}
 
 	[Fact]
@@ -179,9 +208,12 @@ public class Issue7Tests
 		Assert.Contains("mesh btn_mute 578,131 v12 #FFFFFFFF", s.Run("screen"));
 		s.Click("btn_mute");
 		Assert.Contains("mesh btn_mute 578,131 v12 #FFFFFF4C", s.Run("screen"));
+		Assert.Contains("volume 0", s.Run("wait 12"));
 		s = Menu(dir);
 		Assert.Contains("mesh btn_mute 578,131 v12 #FFFFFF4C", s.Run("screen"));
-		Assert.Contains("volume 0", s.Run("wait 10"));
+		string printed = s.Run("wait 12");
+		Assert.Contains("play _menu_amb (_amb) volume 0", printed);
+		Assert.DoesNotContain("volume 1", printed);
 	}
 
 	[Fact]
