@@ -36,9 +36,11 @@ public class Issue7Tests
 		s.Click("btn_begin");
 		string v = s.Until("mesh tutorial_cursor");
 		Assert.Contains("state: Menu > StageSelect > LevelSelect > Game\n", v);
+		s.Until("stage: WithinLevel\n");
+		int cells = Paths(Board()).Sum(p => p.Count);
 		string printed = s.Solve();
 		string[] notes = Notes(printed);
-		Assert.Equal(Paths(Board()).Sum(p => p.Count), notes.Length);
+		Assert.Equal(cells, notes.Length);
 		Assert.Equal("note_c4", notes[0]);
 		Assert.DoesNotContain("note_d5", notes);
 		Assert.Contains("play glamour", printed);
@@ -46,7 +48,7 @@ public class Issue7Tests
 		Assert.Equal("A 02", Label(s.Until("label label_level: "), "label_level"));
 
 		s.Until("stage: WithinLevel\n");
-		int cells = Paths(Board()).Sum(p => p.Count);
+		cells = Paths(Board()).Sum(p => p.Count);
 		notes = Notes(s.Solve());
 		Assert.Equal(cells, notes.Length);
 		Assert.Equal("note_d4", notes[0]);
