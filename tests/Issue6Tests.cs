@@ -95,8 +95,7 @@ public class Issue6Tests
 	[Fact]
 	public void AFullSolutionCompletesTheGridAndEndsTheLevel()
 	{
-		string v;
-		GameSession s = Play(Rows(), out v);
+		GameSession s = Play(Rows(), out _);
 		s.Draw(new[] { 0, 1, 2, 3 });
 		Assert.False(TargetManager.Instance.IsAllPathsComplete());
 		s.Draw(new[] { 7, 6, 5, 4 });
