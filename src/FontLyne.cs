@@ -31,6 +31,7 @@ public class FontLyne : MonoBehaviour {
 	/// UIUtil may not have its sizes yet; in that case the update waits for EventSizesSetUp.
 	/// </summary>
 	void Awake() {
+        _Label = GetComponent<UILabel>();
 		_UIutil = transform.root.GetComponent<UIUtil>();
 		if (_UIutil != null) {
 			if (_UIutil.IsCustomGridSetUp) {
@@ -41,7 +42,6 @@ public class FontLyne : MonoBehaviour {
 			}
 		}
 
-        _Label = GetComponent<UILabel>();
         _Label.enabled = true;
 		_Label.alpha = 1.0F;
 		_Label.overflowMethod = UILabel.Overflow.ResizeFreely;
@@ -69,8 +69,8 @@ public class FontLyne : MonoBehaviour {
 
 	private void OnEnable() {
 		if (Grid.Exists) {
-			Grid.Instance.EventOnCameraOrthAnimStart -= OnOrthStart;
-			Grid.Instance.EventOnCameraOrthAnimComplete -= OnOrthComplete;
+			Grid.Instance.EventOnCameraOrthAnimStart += OnOrthStart;
+			Grid.Instance.EventOnCameraOrthAnimComplete += OnOrthComplete;
 		}
 	}
 
@@ -79,6 +79,8 @@ public class FontLyne : MonoBehaviour {
 			Grid.Instance.EventOnCameraOrthAnimStart -= OnOrthStart;
 			Grid.Instance.EventOnCameraOrthAnimComplete -= OnOrthComplete;
 		}
+		// No longer told when a zoom ends, the label is shown again for its next enable.
+		_Label.enabled = true;
 	}
 
 	/// <summary>
@@ -153,13 +155,13 @@ public class FontLyne : MonoBehaviour {
 
 		// Glyphs are requested only once per font size, so the texture holds them at that size.
 		if (!_requested_size.Contains(_Label.fontSize)) {
-			_Label.trueTypeFont.RequestCharactersInTexture("ABCDEFGHIJKLMNOPQRSTUV abcdefghijklmnopqrstuv 0123456789");
+			_Label.trueTypeFont.RequestCharactersInTexture("ABCDEFGHIJKLMNOPQRSTUV abcdefghijklmnopqrstuv 0123456789", _Label.fontSize);
 			_requested_size.Add(_Label.fontSize);
 		}
     }
 
 	private IEnumerator StaggerUpdate() {
-		int iRnd = Random.Range(0, 1);
+		int iRnd = Random.Range(0, 2);
 		for (int i = 0; i < iRnd; ++i) {
 			yield return new WaitForEndOfFrame();
 		}

@@ -189,6 +189,6 @@ public class GenTheme {
 
 	int GetTotalLyneLength()
 	{
-		return Random.Range(lyne_length_min, lyne_length_max);
+		return Random.Range(lyne_length_min, lyne_length_max + 1);
 	}
 }

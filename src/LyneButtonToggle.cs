@@ -19,6 +19,10 @@ public class LyneButtonToggle : LyneButton {
         base.Awake();
     }
 
+    void OnDestroy() {
+        _UIutil.EventSizesSetUp -= OnSizeSet;
+    }
+
     void OnSizeSet() {
         // The pixel size comes from the same 4x8 grid that RewardTryte uses.
         IntVector2 s = new IntVector2(

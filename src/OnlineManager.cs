@@ -376,7 +376,7 @@ public class OnlineManager : MonoSingleton<OnlineManager> {
 	}
 	private bool _just_entered = false;
 	private IEnumerator GenerateLevels() {
-		if (_is_generating_levels) { yield return false; }
+		while (_is_generating_levels) { yield return false; }
 		_is_generating_levels = true;
 		yield return new WaitForEndOfFrame();
 

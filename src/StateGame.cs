@@ -159,6 +159,8 @@ public class StateGame : MonoSingleton<StateGame>
 	void OnGameExit() 
 	{
         did_exit_game = true;
+        // A reward not yet begun is dropped with the game, so it cannot follow a later level.
+        _IsRewardingTryte = false;
 
         // Pops the current stage before clearing handlers, so the machine is not left holding a
         // stage with live handlers.

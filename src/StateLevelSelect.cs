@@ -78,8 +78,10 @@ public class StateLevelSelect : MonoSingleton<StateLevelSelect> {
         if (!_InState)
             return;
 
-        if (MonoSingleton<StateGame>.Instance.gameType == StateGame.GameType.Generate)
+        if (MonoSingleton<StateGame>.Instance.gameType == StateGame.GameType.Generate) {
             MonoSingleton<GSM>.Instance.PushState(GSM.GameState.Game);
+            return;
+        }
 
         // Buttons
         KeyCode buttonA = KeyCode.RightArrow;

@@ -133,12 +133,11 @@ public class TargetViewNegative : MonoSingleton<TargetViewNegative>
 		// from its own segment.
 		_DisplayNegativeMesh = false;
 
-		if (_Tweener != null && !_Tweener.isComplete)
+		// Once the fade-in has ended, the marker fades back out toward alpha 0.
+		if (_Tweener != null && _Tweener.isComplete && _Alpha > 0.0f) {
 			_Tweener.Kill();
-
-		// A fade toward alpha 0 is restarted here on every update, starting from the marker's
-		// current alpha.
-		_Tweener = HOTween.To(this, AnimTime, _TweenFadeOut);
+			_Tweener = HOTween.To(this, AnimTime, _TweenFadeOut);
+		}
 
 		// Set up the mesh
 		negMesh.vertices = _verts;

@@ -36,6 +36,7 @@ public class TrailerUIFade : MonoBehaviour {
 	
 	void OnGameExit()
 	{
+		MonoSingleton<StateGame>.Instance.EventLevelLoaded -= this.OnLevelLoaded;
 		if(_Active)
 		{
 			_Active = false;
@@ -67,6 +68,7 @@ public class TrailerUIFade : MonoBehaviour {
 	
 	private void Show()
 	{
+		gameObject.SetActive(true);
 		Holoville.HOTween.HOTween.To (this, fadeTime, _FadeIn);
 	}
 	

@@ -27,6 +27,7 @@ public class TryteViewLabel : MonoBehaviour
 		label.depth = 10;
 		background.enabled = false;
 		label.color = MonoSingleton<GameView>.Instance.splash_pos;
+		OnSelectedChanged();
 	}
 	
 	public void SetTryte(int tryte_id, float pixel_world_height, UIScrollView scroll_view)

@@ -154,13 +154,13 @@ public class UIMeshMute : UICustomMesh {
 		verts.Add( (new Vector3(0.55f, 0.55f, 0f) + shift)  * scale );//right top
 		verts.Add( (new Vector3(0.55f, -0.55f, 0f)+ shift) * scale );//right bottom
 		verts.Add( (new Vector3(-0.55f, -0.55f, 0f)+ shift) * scale );//left bottom
-		verts.Add( (new Vector3(-0.55f, -0.55f, 0f)+ shift) * scale );//left bottom
+		verts.Add( (new Vector3(-0.55f, 0.55f, 0f)+ shift) * scale );//left top
         
 		shift = new Vector3(8f, -22f, 0f) * 0.05f;
 		verts.Add( (new Vector3(-0.55f, 0.55f, 0f)+ shift)  * scale );//left top
 		verts.Add( (new Vector3(0.55f, 0.55f, 0f)+ shift)   * scale );//right top
 		verts.Add( (new Vector3(0.55f, -0.55f, 0f)+ shift)    * scale );//right bottom
-		verts.Add( (new Vector3(0.55f, -0.55f, 0f)+ shift)    * scale );//right bottom
+		verts.Add( (new Vector3(-0.55f, -0.55f, 0f)+ shift)    * scale );//left bottom
 		
 		for (var i = 0; i < verts.size; i++)
 		{

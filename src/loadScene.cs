@@ -295,7 +295,7 @@ public class loadScene : MonoSingleton<loadScene> {
 		HOTween.To(sprite_bg_half_0.transform, _time_tween_half_pos, tParams);
 		
 		tParams = new TweenParms();
-		tParams.NewProp("localPosition", sprite_bg_half_1.transform.localPosition + new Vector3(Screen.width - 10, 0, 0));
+		tParams.NewProp("localPosition", sprite_bg_half_1.transform.localPosition + new Vector3(Screen.width + 10, 0, 0));
 		tParams.Delay(_UI_anim_delay2);
 		tParams.Ease(EaseType.EaseInOutQuad);
 		HOTween.To(sprite_bg_half_1.transform, _time_tween_half_pos, tParams);

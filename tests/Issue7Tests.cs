@@ -116,6 +116,11 @@ public class Issue7Tests
 	public void PauseByEscapeAndSwipeResumeMuteAndBackToTheLevels()
 	{
 		GameSession s = InLevel(Seeded(0));
+		// A step from an ending onto the empty cell above it fades the negative marker in.
+		s.Run("down 142 640");
+		s.Run("move 142 858");
+		Assert.Contains("mesh TargetViewNegative ", s.Run("wait 0.3") + s.Run("screen"));
+		s.Run("up");
 		s.Run("key Escape");
 		s.Until("state: Menu > StageSelect > LevelSelect > Game > Pause\n");
 		s.Click("btn_resume");
@@ -125,6 +130,7 @@ public class Issue7Tests
 		s.Run("drag btn_pause 0 100");
 		string v = s.Settled("Menu > StageSelect > LevelSelect > Game > Pause");
 		Assert.Contains("mesh btn_pause_mute", v);
+		Assert.Equal("resume", Label(v, "btn_resume_label"));
 		s.Click("btn_pause_mute");
 		Assert.True(PlayerPrefsManager.Instance.IsMuted());
 		s.Click("btn_pause_menu");
@@ -141,6 +147,24 @@ public class Issue7Tests
 		Assert.Equal(5, TryteManager.Instance.GetTryteCount());
 		Assert.Equal("Unlocked\\nPalette\\nDusk", Label(s.Until("reward_palette"), "reward_palette"));
 		s.Until("state: Menu > StageSelect\n");
+	}
+
+	[Fact]
+	public void AStageRewardLeftThroughThePauseMenuDoesNotFollowTheNextLevel()
+	{
+		GameSession s = InLevel(Seeded(4, Enumerable.Range(1, 24).ToArray()));
+		s.Solve();
+		s.Run("key Escape");
+		s.Until("state: Menu > StageSelect > LevelSelect > Game > Pause\n");
+		s.Click("btn_pause_menu");
+		s.Until("state: Menu > StageSelect > LevelSelect\n");
+		s.Run("wait 1");
+		s.Click("btn_level02");
+		s.Until("stage: WithinLevel\n");
+		s.Solve();
+		s.Until("stage: EndingLevel\n");
+		Assert.Contains("stage: WithinLevel\n", s.Until(v => v.Contains("stage: WithinLevel\n") || v.Contains("RewardTryte\n")));
+		Assert.Equal("A 03", Label(s.Until("label label_level: "), "label_level"));
 	}
 
 	[Fact]
@@ -208,6 +232,10 @@ public class Issue7Tests
 		string dir = Seeded(0);
 		GameSession s = Menu(dir);
 		Assert.Contains("mesh btn_mute 578,131 v12 #FFFFFFFF", s.Run("screen"));
+		// The icon's twelve vertices are three rectangles, each with four corners of its own.
+		BetterList<Vector3> q = Resources.FindObjectsOfTypeAll<UIMeshMute>().First(m => m.name == "btn_mute").geometry.verts;
+		for (int i = 0; i < 12; i += 4)
+			Assert.Equal(4, Enumerable.Range(i, 4).Select(k => q[k]).Distinct().Count());
 		s.Click("btn_mute");
 		Assert.Contains("mesh btn_mute 578,131 v12 #FFFFFF4C", s.Run("screen"));
 		Assert.Contains("volume 0", s.Run("wait 12"));
@@ -223,8 +251,12 @@ public class Issue7Tests
 	{
 		GameSession s = InLevel(Seeded(0));
 		Assert.Equal("360 640", Pixel(s.Run("screen"), "4/shape"));
+		s.Until("label label_level: A 01");
 		s.Run("size 1280 720");
+		// The level's label hides while the camera zooms to the new size, and shows again after.
+		Assert.DoesNotContain("label label_level: ", s.Run("wait 0.1") + s.Run("screen"));
 		Assert.Equal("640 360", Pixel(s.Until("mesh 4/shape 640,360"), "4/shape"));
+		s.Until("label label_level: A 01");
 		s.Run("orient LandscapeLeft");
 		s.Until(v => Line(v, "mesh 4/shape 640,360 ").EndsWith(" r90"));
 	}

@@ -35,7 +35,7 @@ namespace UnityEngine {
 	public class Material : Object { }
 
 	public class Font : Object {
-		public void RequestCharactersInTexture(string characters) { }
+		public void RequestCharactersInTexture(string characters, int size = 0) { }
 	}
 
 	public class Renderer : Component {
