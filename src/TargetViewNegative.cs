@@ -58,6 +58,7 @@ public class TargetViewNegative : MonoSingleton<TargetViewNegative>
 
 	void OnGameEnter()
 	{
+		// Added on every entry: StateGame.OnGameExit clears every stage's handlers, so they do not pile up.
 		MonoSingleton<StateGame>.Instance.GetState(StateGame.GameStage.InitLevel).EventEnter += this.OnInitLevelEnter;
 		MonoSingleton<StateGame>.Instance.GetState(StateGame.GameStage.InitRewardTryte).EventEnter += this.OnInitLevelEnter;
 		MonoSingleton<StateGame>.Instance.GetState(StateGame.GameStage.WithinLevel).EventEnter += this.OnWithinLevelEnter;

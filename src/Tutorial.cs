@@ -25,6 +25,7 @@ public class Tutorial : MonoBehaviour
 
     void OnGameEnter()
     {
+        // Added on every entry: StateGame.OnGameExit clears every stage's handlers, so it does not pile up.
         MonoSingleton<StateGame>.Instance.GetState(StateGame.GameStage.EndingLevel).EventEnter += this.OnEndLevelEnter;
     }
 
