@@ -1,9 +1,9 @@
-// Issue 2: SerializeHelper's error path: a theme list file that is missing or not XML does not load.
+// SerializeHelper's error path: a theme list file that is missing or not XML does not load.
 using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class Issue2Tests
+public class SerializeHelperTests
 {
 	[Fact]
 	public void MissingOrBadThemeListFilesDoNotLoad()

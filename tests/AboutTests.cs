@@ -1,9 +1,9 @@
-// Issue 5: the About screen, through the start.
+// The About screen, through the start.
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class Issue5Tests
+public class AboutTests
 {
 	static void Near(Vector3 a, Vector3 b)
 	{

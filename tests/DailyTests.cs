@@ -1,4 +1,4 @@
-// Issue 9: the daily levels through the start, with the server stand-in started here.
+// The daily levels through the start, with the server stand-in started here.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -7,7 +7,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class Issue9Tests
+public class DailyTests
 {
 	static int Today { get { return ((int)DateTime.Now.DayOfWeek + 6) % 7; } }
 	static string Day { get { return DateTime.Now.ToString("ddd", CultureInfo.InvariantCulture); } }

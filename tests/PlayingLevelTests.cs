@@ -1,11 +1,11 @@
-// Issue 6: playing levels (TargetManager on the real GameBoard), Generation and the campaign data.
+// Playing levels (TargetManager on the real GameBoard), Generation and the campaign data.
 using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
 using static TestUtil;
 
-public class Issue6Tests
+public class PlayingLevelTests
 {
 	// A 4x3 board: TYPE1 across row 0, TYPE2 across row 1, row 2 empty.
 	static BoardLayout Rows()

@@ -1,9 +1,9 @@
-// Issue 8: the note player, the audio prefab and mute, through the start.
+// The note player, the audio prefab and mute, through the start.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-public class Issue8Tests
+public class MusicTests
 {
 	[Fact]
 	public void TheMenuPlaysItsAmbientNoteEvery6AndAHalfTo10Seconds()

@@ -1,9 +1,9 @@
-// Issue 3: the tryte count kept in PlayerPrefs (TryteManager) and the title letters' code.
+// The tryte count kept in PlayerPrefs (TryteManager) and the title letters' code.
 using UnityEngine;
 using Xunit;
 using static TestUtil;
 
-public class Issue3Tests
+public class TryteManagerTests
 {
 	[Fact]
 	public void AddTryteStopsAt999AndRaisesItsEvent()

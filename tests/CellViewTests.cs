@@ -1,9 +1,9 @@
-// Issue 4: the game view's board cell views, through the start.
+// The game view's board cell views, through the start.
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class Issue4Tests
+public class CellViewTests
 {
 	static GameSession InLevel()
 	{

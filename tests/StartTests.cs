@@ -1,11 +1,11 @@
-// Issue 7: the start; each job played through GameSession's commands and read from its text view.
+// The start; each job played through GameSession's commands and read from its text view.
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using static TestUtil;
 
-public class Issue7Tests
+public class StartTests
 {
 	[Fact]
 	public void TheSplashReachesAReadyMenu()
