@@ -47,8 +47,7 @@ public class GameBoard : MonoSingleton<GameBoard> {
 	}
 	public bool CellComplete(IntVector2 a_Cell)
 	{
-		BoardGridNode node = _BoardGridNodes[a_Cell.y * StateGame.Instance.SizeX + a_Cell.x];
-		return CellComplete(node);
+		return CellComplete(_BoardGridNodes[a_Cell.y * StateGame.Instance.SizeX + a_Cell.x]);
 	}
 
 	public int GetNumCrossing(IntVector2 a)
@@ -216,40 +215,40 @@ public class GameBoard : MonoSingleton<GameBoard> {
 		// stops at its first match.
 		_CurrLevelTypes = null;
 		List<BoardCell.CellType> types = new List<BoardCell.CellType>();
-		bool init = false;
-		for(int i = 0; i < _CurrGrid.Length && !init; ++i)
+		bool found = false;
+		for(int i = 0; i < _CurrGrid.Length && !found; ++i)
 		{
 			if( _CurrGrid[i].type == BoardCell.CellType.TYPE1 )
 			{
 				types.Add( BoardCell.CellType.TYPE1 );
-				init = true;
+				found = true;
 			}
 		}
-		init = false;
-		for(int i = 0; i < _CurrGrid.Length && !init; ++i)
+		found = false;
+		for(int i = 0; i < _CurrGrid.Length && !found; ++i)
 		{
 			if( _CurrGrid[i].type == BoardCell.CellType.TYPE2 )
 			{
 				types.Add( BoardCell.CellType.TYPE2 );
-				init = true;
+				found = true;
 			}
 		}
-		init = false;
-		for(int i = 0; i < _CurrGrid.Length && !init; ++i)
+		found = false;
+		for(int i = 0; i < _CurrGrid.Length && !found; ++i)
 		{
 			if( _CurrGrid[i].type == BoardCell.CellType.TYPE3 )
 			{
 				types.Add( BoardCell.CellType.TYPE3 );
-				init = true;
+				found = true;
 			}
 		}
-		init = false;
-		for(int i = 0; i < _CurrGrid.Length && !init; ++i)
+		found = false;
+		for(int i = 0; i < _CurrGrid.Length && !found; ++i)
 		{
 			if( _CurrGrid[i].type == BoardCell.CellType.MULTI )
 			{
 				types.Add( BoardCell.CellType.MULTI );
-				init = true;
+				found = true;
 			}
 		}
 		_CurrLevelTypes = types.ToArray();

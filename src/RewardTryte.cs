@@ -77,14 +77,14 @@ public class RewardTryte : RewardAnimation {
         _tryte_transforms = new Transform[_reward_count];
         _tryte_code_labels = new UILabel[_reward_count];
 
-        UIWidget w = null;
+        UIWidget tryte_widget = null;
         for (int i = 0; i < _reward_count; i++) {
             _tryte_transforms[i] = _pool.Spawn(tryte_prefab);
-            _tryte_transforms[i].transform.localPosition = _offscreen_position;
+            _tryte_transforms[i].localPosition = _offscreen_position;
             _tryte_transforms[i].localRotation = Quaternion.identity;
-            w = _tryte_transforms[i].GetComponent<UIWidget>();
+            tryte_widget = _tryte_transforms[i].GetComponent<UIWidget>();
             // A depth of 950 draws the trytes above widgets of lower depth.
-            w.depth = 950;
+            tryte_widget.depth = 950;
 
             // The target is stored before the column advances by one.
             _onscreen_positions[i] = world_target;
@@ -102,18 +102,18 @@ public class RewardTryte : RewardAnimation {
                 _tryte_code_labels[i] = _pool.Spawn(tryte_code_label_prefab).GetComponent<UILabel>();
                 _tryte_code_labels[i].text = tryte_name;
                 // Places the code label 0.75 grid cell below its tryte, rounded to whole pixels.
-                Vector3 tryte_target = _onscreen_positions[i] + new Vector3(0f, -_UIutil.GetPixelWorldUnitSize(_custom_grid) * 0.75f, 0f);
-                tryte_target.x = Mathf.RoundToInt(tryte_target.x);
-                tryte_target.y = Mathf.RoundToInt(tryte_target.y);
-                _tryte_code_labels[i].transform.localPosition = tryte_target;
+                Vector3 label_position = _onscreen_positions[i] + new Vector3(0f, -_UIutil.GetPixelWorldUnitSize(_custom_grid) * 0.75f, 0f);
+                label_position.x = Mathf.RoundToInt(label_position.x);
+                label_position.y = Mathf.RoundToInt(label_position.y);
+                _tryte_code_labels[i].transform.localPosition = label_position;
                 _tryte_code_labels[i].alpha = 0;
             }
         }
         
-        StartCoroutine(wait());
+        StartCoroutine(AnimateTrytes());
     }
 
-    IEnumerator wait() {
+    IEnumerator AnimateTrytes() {
 
         // The rotation is relative, so each of the two tweens adds about 120 degrees.
         Vector3 targetRot = new Vector3(0, 0, 119.988f);

@@ -202,8 +202,8 @@ public class StateGame : MonoSingleton<StateGame>
                 // The seed is bumped before each generation, so every generated level gives a
                 // different board.
                 MonoSingleton<Generation>.Instance._Seed++;
-                bool update_cache = false;
-                _CurrBoard = MonoSingleton<Generation>.Instance.GenerateGameBoard(out update_cache);
+                bool made = false;
+                _CurrBoard = MonoSingleton<Generation>.Instance.GenerateGameBoard(out made);
                 break;
             case GameType.Daily:
                 _CurrBoard = MonoSingleton<OnlineManager>.Instance.progression[_SelectedStage][_SelectedLevel];
@@ -305,16 +305,16 @@ public class StateGame : MonoSingleton<StateGame>
 
                     // Once a stage is marked complete, replaying its levels records nothing more,
                     // and the reward is never granted twice.
-                    if (!MonoSingleton<PlayerPrefsManager>.Instance.IsStageComplete((int)_SelectedStage))
+                    if (!MonoSingleton<PlayerPrefsManager>.Instance.IsStageComplete(_SelectedStage))
 			        {
-				        MonoSingleton<PlayerPrefsManager>.Instance.SetLevelComplete((int)_SelectedStage, _SelectedLevel);
+				        MonoSingleton<PlayerPrefsManager>.Instance.SetLevelComplete(_SelectedStage, _SelectedLevel);
 
-				        int levelsComplete = MonoSingleton<PlayerPrefsManager>.Instance.CountLevelsCompleteInStage((int)_SelectedStage);
+				        int levelsComplete = MonoSingleton<PlayerPrefsManager>.Instance.CountLevelsCompleteInStage(_SelectedStage);
 				        // The reward triggers when the count of completed levels in the stage
 				        // reaches MAX_STAGE_LEVEL (25), whatever order they were played in.
 				        if (levelsComplete >= MAX_STAGE_LEVEL)
 				        {
-					        MonoSingleton<PlayerPrefsManager>.Instance.SetStageComplete((int)_SelectedStage);
+					        MonoSingleton<PlayerPrefsManager>.Instance.SetStageComplete(_SelectedStage);
 					        _IsRewardingTryte = true;
 
                             OnlineManager.MixpanelEvent set_complete = new OnlineManager.MixpanelEvent();
@@ -329,7 +329,7 @@ public class StateGame : MonoSingleton<StateGame>
 
                 case GameType.Daily:
 
-                    if (!MonoSingleton<PlayerPrefsManager>.Instance.IsDailyStageComplete((int)_SelectedStage ))
+                    if (!MonoSingleton<PlayerPrefsManager>.Instance.IsDailyStageComplete(_SelectedStage ))
                     {
                         MonoSingleton<PlayerPrefsManager>.Instance.SetDailyLevelComplete(_SelectedStage, _SelectedLevel, true);
 

@@ -150,29 +150,28 @@ public class StateTryteView : MonoSingleton<StateTryteView> {
 	public string GetTryteName(int tryte_id) {
 		TryteCodeObject code_object = MonoSingleton<TryteManager>.Instance.code._codes[tryte_id];
 		bool special = code_object._special_id >= 0;
-		string str = string.Empty;
+		string number = string.Empty;
 		tryte_id++;
 		string prefix = "A";
 		// Special ids 0 to 10 give Z, 11 to 12 give X, and 13 to 14 give Y. Ids of 15 and up keep
 		// A.
 		if(special) {
-			if(code_object._special_id < 11) {
+			if(code_object._special_id < (int)TryteManager.TryteBits.kCellSmall) {
 				prefix = "Z";
-			} else if(code_object._special_id < 13) {
+			} else if(code_object._special_id < (int)TryteManager.TryteBits.kBitSmall) {
 				prefix = "X";
 			} else if(code_object._special_id < 15) {
 				prefix = "Y";
 			}
 		}
-		str = tryte_id.ToString();
+		number = tryte_id.ToString();
 		if(tryte_id < 100) {
-			str = "0" + str;
+			number = "0" + number;
 			if(tryte_id < 10) {
-				str = "0" + str;
+				number = "0" + number;
 			}
 		}
-		str = prefix + str;
-		return str;
+		return prefix + number;
 	}
 	
 	public void OnReturnPressed() {

@@ -133,7 +133,7 @@ public class TargetView : MonoSingleton<TargetView>
         Vector3 offset = new Vector3(0.0f, 0.0f, TargetView.MeshZPos);
 
         // Completed curve if path is at least size 0 && grid is DONE
-        Vector3 thickness_1 = new Vector3(0.0f, 0.0f, -TargetView.MeshZPos + 0.85f);
+        Vector3 completed_offset = new Vector3(0.0f, 0.0f, -TargetView.MeshZPos + 0.85f);
         // The completed strip is 0.027 wide, drawn over the 0.1 underline.
         float completed_width = 0.0135f;
         bool type1_is_complete = MonoSingleton<TargetManager>.Instance.IsPathComplete(type1Path);
@@ -189,10 +189,10 @@ public class TargetView : MonoSingleton<TargetView>
             if (type1_is_complete)
             {
                 // Add the completed meshes
-                d = v0 + normal * completed_width + thickness_1;
-                c = v0 - normal * completed_width + thickness_1;
-                a = v1 - normal * completed_width + thickness_1;
-                b = v1 + normal * completed_width + thickness_1;
+                d = v0 + normal * completed_width + completed_offset;
+                c = v0 - normal * completed_width + completed_offset;
+                a = v1 - normal * completed_width + completed_offset;
+                b = v1 + normal * completed_width + completed_offset;
 
                 s = _verts.size;
                 _verts.Add(d);
@@ -208,17 +208,17 @@ public class TargetView : MonoSingleton<TargetView>
                 _tris.Add(s + 3);
                 _tris.Add(s);
 
-                Color jcol = MonoSingleton<GameView>.Instance.currentPalette.GetCellColour(cell_type);
+                Color colour = MonoSingleton<GameView>.Instance.currentPalette.GetCellColour(cell_type);
                 // Blends the cell colour toward the positive colour as the ending weight goes from
                 // 0 to 1; at 0.5 it is halfway.
                 if (_ending_anim_weight > 0.0f)
                 {
-                    jcol = Color.Lerp(jcol, MonoSingleton<GameView>.Instance.currentPalette.GetPositiveColour(),
-                                      _ending_anim_weight);
+                    colour = Color.Lerp(colour, MonoSingleton<GameView>.Instance.currentPalette.GetPositiveColour(),
+                                        _ending_anim_weight);
                 }
 
                 for (int j = 0; j < 4; ++j)
-                    _colours.Add(jcol);
+                    _colours.Add(colour);
             }
         }
 
@@ -268,10 +268,10 @@ public class TargetView : MonoSingleton<TargetView>
             if (type2_is_complete)
             {
                 // Add the completed meshes
-                d = v0 + normal * completed_width + thickness_1;
-                c = v0 - normal * completed_width + thickness_1;
-                a = v1 - normal * completed_width + thickness_1;
-                b = v1 + normal * completed_width + thickness_1;
+                d = v0 + normal * completed_width + completed_offset;
+                c = v0 - normal * completed_width + completed_offset;
+                a = v1 - normal * completed_width + completed_offset;
+                b = v1 + normal * completed_width + completed_offset;
 
                 s = _verts.size;
                 _verts.Add(d);
@@ -287,15 +287,15 @@ public class TargetView : MonoSingleton<TargetView>
                 _tris.Add(s + 3);
                 _tris.Add(s);
 
-                Color jcol = MonoSingleton<GameView>.Instance.currentPalette.GetCellColour(cell_type);
+                Color colour = MonoSingleton<GameView>.Instance.currentPalette.GetCellColour(cell_type);
                 if (_ending_anim_weight > 0.0f)
                 {
-                    jcol = Color.Lerp(jcol, MonoSingleton<GameView>.Instance.currentPalette.GetPositiveColour(),
-                                      _ending_anim_weight);
+                    colour = Color.Lerp(colour, MonoSingleton<GameView>.Instance.currentPalette.GetPositiveColour(),
+                                        _ending_anim_weight);
                 }
 
                 for (int j = 0; j < 4; ++j)
-                    _colours.Add(jcol);
+                    _colours.Add(colour);
             }
         }
 
@@ -346,10 +346,10 @@ public class TargetView : MonoSingleton<TargetView>
             if (type3_is_complete)
             {
                 // Add the completed meshes
-                d = v0 + normal * completed_width + thickness_1;
-                c = v0 - normal * completed_width + thickness_1;
-                a = v1 - normal * completed_width + thickness_1;
-                b = v1 + normal * completed_width + thickness_1;
+                d = v0 + normal * completed_width + completed_offset;
+                c = v0 - normal * completed_width + completed_offset;
+                a = v1 - normal * completed_width + completed_offset;
+                b = v1 + normal * completed_width + completed_offset;
 
                 s = _verts.size;
                 _verts.Add(d);
@@ -365,15 +365,15 @@ public class TargetView : MonoSingleton<TargetView>
                 _tris.Add(s + 3);
                 _tris.Add(s);
 
-                Color jcol = MonoSingleton<GameView>.Instance.currentPalette.GetCellColour(cell_type);
+                Color colour = MonoSingleton<GameView>.Instance.currentPalette.GetCellColour(cell_type);
                 if (_ending_anim_weight > 0.0f)
                 {
-                    jcol = Color.Lerp(jcol, MonoSingleton<GameView>.Instance.currentPalette.GetPositiveColour(),
-                                      _ending_anim_weight);
+                    colour = Color.Lerp(colour, MonoSingleton<GameView>.Instance.currentPalette.GetPositiveColour(),
+                                        _ending_anim_weight);
                 }
 
                 for (int j = 0; j < 4; ++j)
-                    _colours.Add(jcol);
+                    _colours.Add(colour);
             }
         }
 

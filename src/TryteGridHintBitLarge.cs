@@ -94,7 +94,7 @@ public class TryteGridHintBitLarge : MonoBehaviour {
 	
 	void OnSizesSetUp()
 	{
-		float d = Mathf.RoundToInt( _UIutil.GetPixelWorldUnitSize( new IntVector2(4,8) ) * dist );
+		float cell_spacing = Mathf.RoundToInt( _UIutil.GetPixelWorldUnitSize( new IntVector2(4,8) ) * dist );
 		
 		Holoville.HOTween.TweenParms p;
 		// -1 loops forever, and Restart jumps back to time 0 on each loop.

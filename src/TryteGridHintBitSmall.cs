@@ -55,7 +55,7 @@ public class TryteGridHintBitSmall : MonoBehaviour {
     private void OnTryteChanged() {
         TryteCodeObject code = MonoSingleton<TryteManager>.Instance.code._codes[MonoSingleton<StateTryteView>.Instance._selected_tryte];
         // Only special id 13 shows this overlay.
-        bool code_special = code._special_id >= 0 && code._special_id == 13;
+        bool code_special = code._special_id >= 0 && code._special_id == (int)TryteManager.TryteBits.kBitSmall;
         
         if (code_special) {
             if (!gameObject.activeSelf) {
@@ -87,7 +87,7 @@ public class TryteGridHintBitSmall : MonoBehaviour {
     }
     //called when the size of the grid is set up
     private void OnSizesSetUp() {
-        float hex_height = Mathf.RoundToInt(_UIutil.GetPixelWorldUnitSize(new IntVector2(4, 8)) * dist);
+        float cell_spacing = Mathf.RoundToInt(_UIutil.GetPixelWorldUnitSize(new IntVector2(4, 8)) * dist);
 
         //anim
 

@@ -37,7 +37,7 @@ public class TryteGridHintCellLarge : MonoBehaviour {
     private void OnTryteChanged() {
         TryteCodeObject code = MonoSingleton<TryteManager>.Instance.code._codes[MonoSingleton<StateTryteView>.Instance._selected_tryte];
         // Only special id 12 shows this overlay.
-        bool code_special = code._special_id >= 0 && code._special_id == 12;
+        bool code_special = code._special_id >= 0 && code._special_id == (int)TryteManager.TryteBits.kCellLarge;
         
         if (code_special) {
             if (!gameObject.activeSelf) {
@@ -81,9 +81,9 @@ public class TryteGridHintCellLarge : MonoBehaviour {
         
         // Spacing between cell centres, rounded to a whole number. For example, a unit size of 40
         // with dist 0.75 gives 30.
-        float hex_height = Mathf.RoundToInt(_UIutil.GetPixelWorldUnitSize(new IntVector2(4, 8)) * dist);
-        float x = hex_height;
-        float y = hex_height;
+        float cell_spacing = Mathf.RoundToInt(_UIutil.GetPixelWorldUnitSize(new IntVector2(4, 8)) * dist);
+        float x = cell_spacing;
+        float y = cell_spacing;
         // Starting from (-x, -y) puts the grid centre on the parent's origin. Cell offsets are -x,
         // 0 and x on each axis.
         Vector3 corner = new Vector3(-x, -y, 0);

@@ -36,7 +36,7 @@ public class TryteGridHintCellSmall : MonoBehaviour
 	void OnTryteChanged()
 	{
 		TryteCodeObject tryte_code_object = MonoSingleton<TryteManager>.Instance.code._codes[MonoSingleton<StateTryteView>.Instance._selected_tryte];
-		if(tryte_code_object._special_id >= 0 && tryte_code_object._special_id == 11)//Check for ss
+		if(tryte_code_object._special_id >= 0 && tryte_code_object._special_id == (int)TryteManager.TryteBits.kCellSmall)//Check for ss
 		{
 			if(!gameObject.activeSelf) gameObject.SetActive(true);
 			// Restarts only from a paused state, so moving between two codes that both show this

@@ -26,7 +26,7 @@ public class TryteGridHintSS : MonoBehaviour
 	{
 		TryteCodeObject tryte_code_object = MonoSingleton<TryteManager>.Instance.code._codes[MonoSingleton<StateTryteView>.Instance._selected_tryte];
 		// Id 11 is handled by TryteGridHintCellSmall, and negative ids by the plain grids.
-		if(tryte_code_object._special_id >= 0 && tryte_code_object._special_id < 11)//Check for ss
+		if(tryte_code_object._special_id >= 0 && tryte_code_object._special_id < (int)TryteManager.TryteBits.kCellSmall)//Check for ss
 		{
 			if(!gameObject.activeSelf) gameObject.SetActive(true);
 			bool[] selected_lynes = MonoSingleton<TryteManager>.Instance.code._codes[MonoSingleton<StateTryteView>.Instance._selected_tryte]._small;
@@ -49,18 +49,18 @@ public class TryteGridHintSS : MonoBehaviour
 			Debug.Log("Cells not correct length");
 			return;
 		}
-		float cell_width_large_world = Mathf.RoundToInt(_UIutil.GetPixelWorldUnitSize(new IntVector2(4,8)) *dist);
+		float cell_width_small_world = Mathf.RoundToInt(_UIutil.GetPixelWorldUnitSize(new IntVector2(4,8)) *dist);
 		// The line offset is half the cell spacing, rounded on its own. For example, 100 * 0.5
 		// gives 50 for cells and 25 for lines.
-		float lyne_width_large_world = Mathf.RoundToInt(_UIutil.GetPixelWorldUnitSize(new IntVector2(4,8)) *dist*.5f);
+		float lyne_width_small_world = Mathf.RoundToInt(_UIutil.GetPixelWorldUnitSize(new IntVector2(4,8)) *dist*.5f);
 		//Setup Cells
-		Vector3 start_pos = new Vector3(-cell_width_large_world/2f, -cell_width_large_world, 0);
+		Vector3 start_pos = new Vector3(-cell_width_small_world/2f, -cell_width_small_world, 0);
 		//Do cell layout
 		for(int i=0; i<2; i++)
 		{
 			for(int j=0; j<3; j++)
 			{
-				cells[i*3 +j].localPosition = start_pos + new Vector3(cell_width_large_world*i, cell_width_large_world*j, 0);
+				cells[i*3 +j].localPosition = start_pos + new Vector3(cell_width_small_world*i, cell_width_small_world*j, 0);
 			}
 		}
 		
@@ -71,14 +71,14 @@ public class TryteGridHintSS : MonoBehaviour
 			Debug.Log("Lynes not correct length");
 			return;
 		}
-		lynes[0].localPosition = new Vector3(-lyne_width_large_world,	 lyne_width_large_world, 0);
-		lynes[1].localPosition = new Vector3(0,				   -cell_width_large_world, 0);
-		lynes[2].localPosition = new Vector3(0,					lyne_width_large_world, 0);
-		lynes[3].localPosition = new Vector3(0,					cell_width_large_world, 0);
-		lynes[4].localPosition = new Vector3(-lyne_width_large_world,	-lyne_width_large_world, 0);
-		lynes[5].localPosition = new Vector3(0,					-lyne_width_large_world, 0);
-		lynes[6].localPosition = new Vector3(lyne_width_large_world, lyne_width_large_world, 0);
-		lynes[7].localPosition = new Vector3(lyne_width_large_world,	-lyne_width_large_world, 0);
+		lynes[0].localPosition = new Vector3(-lyne_width_small_world,	 lyne_width_small_world, 0);
+		lynes[1].localPosition = new Vector3(0,				   -cell_width_small_world, 0);
+		lynes[2].localPosition = new Vector3(0,					lyne_width_small_world, 0);
+		lynes[3].localPosition = new Vector3(0,					cell_width_small_world, 0);
+		lynes[4].localPosition = new Vector3(-lyne_width_small_world,	-lyne_width_small_world, 0);
+		lynes[5].localPosition = new Vector3(0,					-lyne_width_small_world, 0);
+		lynes[6].localPosition = new Vector3(lyne_width_small_world, lyne_width_small_world, 0);
+		lynes[7].localPosition = new Vector3(lyne_width_small_world,	-lyne_width_small_world, 0);
 		lynes[8].localPosition = new Vector3(0,					0, 0);
 		lyne_widgets = new UIWidget[9];
 		for(int i=0;i<lynes.Length;i++)

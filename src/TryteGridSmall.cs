@@ -47,17 +47,17 @@ public class TryteGridSmall : MonoBehaviour
 			Debug.Log("Cells not correct length");
 			return;
 		}
-		float cell_width_large_world = Mathf.RoundToInt(_UIutil.GetPixelWorldUnitSize(new IntVector2(4,8)) *dist);
-		float lyne_width_large_world = Mathf.RoundToInt(_UIutil.GetPixelWorldUnitSize(new IntVector2(4,8)) *dist*.5f);
+		float cell_width_small_world = Mathf.RoundToInt(_UIutil.GetPixelWorldUnitSize(new IntVector2(4,8)) *dist);
+		float lyne_width_small_world = Mathf.RoundToInt(_UIutil.GetPixelWorldUnitSize(new IntVector2(4,8)) *dist*.5f);
 		//Setup Cells
-		Vector3 start_pos = new Vector3(-cell_width_large_world/2f, -cell_width_large_world, 0);
+		Vector3 start_pos = new Vector3(-cell_width_small_world/2f, -cell_width_small_world, 0);
 		//Do cell layout
 		for(int i=0; i<2; i++)
 		{
 			for(int j=0; j<3; j++)
 			{
 				// x starts at -w/2, so the two columns sit at ±w/2. The rows sit at -w, 0 and w.
-				cells[i*3 +j].localPosition = start_pos + new Vector3(cell_width_large_world*i, cell_width_large_world*j, 0);
+				cells[i*3 +j].localPosition = start_pos + new Vector3(cell_width_small_world*i, cell_width_small_world*j, 0);
 			}
 		}
 		
@@ -68,14 +68,14 @@ public class TryteGridSmall : MonoBehaviour
 		}
 		// Each line sits midway between the cells it joins. _small[i] enables lynes[i], so this
 		// order must match the flag order.
-		lynes[0].localPosition = new Vector3(-lyne_width_large_world,	 lyne_width_large_world, 0);
-		lynes[1].localPosition = new Vector3(0,				   -cell_width_large_world, 0);
-		lynes[2].localPosition = new Vector3(0,					lyne_width_large_world, 0);
-		lynes[3].localPosition = new Vector3(0,					cell_width_large_world, 0);
-		lynes[4].localPosition = new Vector3(-lyne_width_large_world,	-lyne_width_large_world, 0);
-		lynes[5].localPosition = new Vector3(0,					-lyne_width_large_world, 0);
-		lynes[6].localPosition = new Vector3(lyne_width_large_world, lyne_width_large_world, 0);
-		lynes[7].localPosition = new Vector3(lyne_width_large_world,	-lyne_width_large_world, 0);
+		lynes[0].localPosition = new Vector3(-lyne_width_small_world,	 lyne_width_small_world, 0);
+		lynes[1].localPosition = new Vector3(0,				   -cell_width_small_world, 0);
+		lynes[2].localPosition = new Vector3(0,					lyne_width_small_world, 0);
+		lynes[3].localPosition = new Vector3(0,					cell_width_small_world, 0);
+		lynes[4].localPosition = new Vector3(-lyne_width_small_world,	-lyne_width_small_world, 0);
+		lynes[5].localPosition = new Vector3(0,					-lyne_width_small_world, 0);
+		lynes[6].localPosition = new Vector3(lyne_width_small_world, lyne_width_small_world, 0);
+		lynes[7].localPosition = new Vector3(lyne_width_small_world,	-lyne_width_small_world, 0);
 		lynes[8].localPosition = new Vector3(0,					0, 0);
 		// The size is fixed at nine, which the length check above guarantees.
 		lyne_widgets = new UIWidget[9];

@@ -30,7 +30,7 @@ public class TryteLabel : MonoBehaviour
 		// The total is appended only once the count reaches 50.
 		if(show_total && MonoSingleton<TryteManager>.Instance.GetTryteCount() >= 50)
 		{
-			out_string = out_string + "/" + 999.ToString();
+			out_string = out_string + "/" + TryteManager._max_count.ToString();
 		}
 		_label.text = out_string;
 	}

@@ -8,7 +8,7 @@ public class TryteManager : MonoSingleton<TryteManager> {
 
 	public enum TryteBits { kSS = 0, kCellSmall = 11, kCellLarge = 12, kBitSmall = 13, kZ = 14 }
 
-	const int _max_count = 999;
+	public const int _max_count = 999;
 	const string _key_count = "tryte_count";
 
 	public TryteCode code;

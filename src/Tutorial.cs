@@ -140,11 +140,11 @@ public class Tutorial1 : Tutorial
     {
         // Converts screen pixels to NGUI units; with a 720 manualHeight on a 1080-pixel screen the
         // factor is about 0.667.
-        float screenScaleFactor = (float)root.manualHeight / (float)Screen.height;
+        float screenScaleFactor = (float)root.manualHeight / Screen.height;
         // Half the screen in UI units. Subtracting it makes positions relative to the centre, so
         // on a 1920x1080 screen pixel (960,540) becomes (0,0).
-        float _y = Screen.height * screenScaleFactor * 0.5f;
-        float _x = Screen.width * screenScaleFactor * 0.5f;
+        float halfScreenHeight = Screen.height * screenScaleFactor * 0.5f;
+        float halfScreenWidth = Screen.width * screenScaleFactor * 0.5f;
 
         // Calculate position given a grid start and end
         Vector3 screenPos = MonoSingleton<Grid>.Instance.GridToWorld(0, 1);
@@ -153,8 +153,8 @@ public class Tutorial1 : Tutorial
         screenPos = Camera.main.WorldToScreenPoint (screenPos);
         screenPos.x *= screenScaleFactor;
         screenPos.y *= screenScaleFactor;
-        screenPos.x -= _x;
-        screenPos.y -= _y;
+        screenPos.x -= halfScreenWidth;
+        screenPos.y -= halfScreenHeight;
 
         screenPos.x = Mathf.RoundToInt(screenPos.x);
         screenPos.y = Mathf.RoundToInt(screenPos.y);
@@ -162,8 +162,8 @@ public class Tutorial1 : Tutorial
         endPos = Camera.main.WorldToScreenPoint(endPos);
         endPos.x *= screenScaleFactor;
         endPos.y *= screenScaleFactor;
-        endPos.x -= _x;
-        endPos.y -= _y;
+        endPos.x -= halfScreenWidth;
+        endPos.y -= halfScreenHeight;
 
         endPos.x = Mathf.RoundToInt(endPos.x);
         endPos.y = Mathf.RoundToInt(endPos.y);
