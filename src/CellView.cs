@@ -298,8 +298,8 @@ public class CellView : MonoBehaviour {
 
 		// Update the outline mesh
 		Color outline_col = MonoSingleton<GameView>.Instance.currentPalette.GetCellAltColour(_CellDefinition.type);
-		bool complete = MonoSingleton<TargetManager>.Instance.IsPathComplete(_CellDefinition.type);
-		if(complete) {
+		bool pathComplete = MonoSingleton<TargetManager>.Instance.IsPathComplete(_CellDefinition.type);
+		if(pathComplete) {
 			outline_col = MonoSingleton<GameView>.Instance.currentPalette.GetPositiveColour();
 		}
 		// One vertex decides whether recolouring is needed. TYPE1 uses vertex 4, so its outline
@@ -312,7 +312,7 @@ public class CellView : MonoBehaviour {
 			_cached_colours.Clear();
 			for (int i = 0; i < outlineMesh.mesh.vertices.Length; i++) {
 				if(_CellDefinition.type == BoardCell.CellType.TYPE1) {
-					if(complete) {
+					if(pathComplete) {
 						_cached_colours.Add (MonoSingleton<GameView>.Instance.shape1_outline_pos_colours[i]);
 					} else {
 						_cached_colours.Add (MonoSingleton<GameView>.Instance.shape1_outline_colours[i]);

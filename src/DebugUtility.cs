@@ -11,7 +11,7 @@ public static class DebugUtility {
 	public static void DrawCircle (float radius, Vector3 centerPos, Vector3 up, Vector3 forward, Color color) {
 		forward.Normalize();
 		up.Normalize();
-		float segment_deg = 360f / (float)m_CircleSegments;
+		float segment_deg = 360f / m_CircleSegments;
 		Quaternion rotation = Quaternion.AngleAxis(segment_deg, forward);
 		
 		Vector3 start, end;

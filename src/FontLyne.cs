@@ -55,15 +55,15 @@ public class FontLyne : MonoBehaviour {
 		}
 
 		if (GameView.Instance.offsetForWindows && do_windows_offset) {
-			Vector3 _vector = transform.localPosition;
+			Vector3 pos = transform.localPosition;
 
 			// Snaps to whole units, then shifts by half a unit, e.g. (10.3, -4.6) becomes (10.5,
 			// -4.5).
-			_vector.x = Mathf.RoundToInt(_vector.x);
-			_vector.y = Mathf.RoundToInt(_vector.y);
+			pos.x = Mathf.RoundToInt(pos.x);
+			pos.y = Mathf.RoundToInt(pos.y);
 
-			_vector += new Vector3(0.5F, 0.5F, 0.0F);
-			transform.localPosition = _vector;
+			pos += new Vector3(0.5F, 0.5F, 0.0F);
+			transform.localPosition = pos;
 		}
 	}
 
@@ -161,8 +161,8 @@ public class FontLyne : MonoBehaviour {
     }
 
 	private IEnumerator StaggerUpdate() {
-		int iRnd = Random.Range(0, 2);
-		for (int i = 0; i < iRnd; ++i) {
+		int frames = Random.Range(0, 2);
+		for (int i = 0; i < frames; ++i) {
 			yield return new WaitForEndOfFrame();
 		}
 		_Label.enabled = true;

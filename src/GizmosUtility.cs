@@ -11,7 +11,7 @@ public static class GizmosUtility {
 	public static void DrawCircleGizmo (float radius, Vector3 centerPos, Vector3 up, Vector3 forward) {
 		forward.Normalize();
 		up.Normalize();
-		float segment_deg = 360f / (float)m_CircleSegments;
+		float segment_deg = 360f / m_CircleSegments;
 		Quaternion rotation = Quaternion.AngleAxis(segment_deg, forward);
 		
 		Vector3 start, end;

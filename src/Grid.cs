@@ -80,11 +80,11 @@ public class Grid : MonoSingleton<Grid> {
 		yield return new WaitForEndOfFrame();
 		yield return new WaitForEndOfFrame();
 		
-		SetUpGridDic();
+		SetUpCustomGridMat();
 		
 		IntVector2 origSize = new IntVector2(StateGame.Instance.SizeX, StateGame.Instance.SizeY);
 		
-		StateGame.Instance.SetGridSize(new IntVector2(4, 8), false);
+		StateGame.Instance.SetGridSize(_CustomGridSize, false);
 		
 		// Screen x of ±2 lies one half view-width beyond each edge, since m_MatScreen maps ±1 to
 		// the view edges.
@@ -206,21 +206,21 @@ public class Grid : MonoSingleton<Grid> {
 
 		Vector2 fGridSize = new Vector2(gridSize.x, gridSize.y);
 
-		float width = gameCamera.orthographicSize;
-		float h = gameCamera.orthographicSize * gameCamera.aspect;
+		float halfHeight = gameCamera.orthographicSize;
+		float halfWidth = gameCamera.orthographicSize * gameCamera.aspect;
 
 		// gHeight is the orthographic size at which the padded board width just fits. It depends
 		// only on the aspect ratio, so refitting mid-tween gives the same target.
-		float gWidth = fGridSize.x * 0.5f * _GridScale / h;
-		float gHeight = (gameCamera.orthographicSize) * gWidth;
+		float zoom = fGridSize.x * 0.5f * _GridScale / halfWidth;
+		float gHeight = (gameCamera.orthographicSize) * zoom;
 		
-		width = gHeight;
+		halfHeight = gHeight;
 		
 		// If the padded height would not fit, the size is raised to fit it instead. A 4 by 8 board
 		// at aspect 0.5625 needs 3.91 for width and 4.4 for height, so 4.4 is used.
-		if(width < fGridSize.y * 0.5 * _GridScale) {
-			gWidth = fGridSize.y * 0.5f * _GridScale / (width);
-		    gHeight *= gWidth;
+		if(halfHeight < fGridSize.y * 0.5 * _GridScale) {
+			zoom = fGridSize.y * 0.5f * _GridScale / (halfHeight);
+		    gHeight *= zoom;
 		}
 
 		m_MatGrid = Matrix4x4.identity;
@@ -282,7 +282,7 @@ public class Grid : MonoSingleton<Grid> {
         }
     }
     #region Custom Grid
-	private void SetUpGridDic() {
+	private void SetUpCustomGridMat() {
 		_CustomGridMat = Matrix4x4.identity;
 		Vector2 fGridSize = new Vector2(_CustomGridSize.x, _CustomGridSize.y);
 
@@ -315,14 +315,14 @@ public class Grid : MonoSingleton<Grid> {
     Matrix4x4 BuildGridMat(Matrix4x4 a_ScreenMat, bool isPortrait) {
         Matrix4x4 mat = Matrix4x4.identity;
 		
-        float mod = (float)StateGame.Instance.SizeX / a_ScreenMat.m00;
+        float mod = StateGame.Instance.SizeX / a_ScreenMat.m00;
 		
 		if(isPortrait) {
-			mod = (float)StateGame.Instance.SizeY / a_ScreenMat.m00;
+			mod = StateGame.Instance.SizeY / a_ScreenMat.m00;
 		}
 		
-        mat.m00 =  (float)StateGame.Instance.SizeX / mod;
-        mat.m11 =  (float)StateGame.Instance.SizeY / mod;
+        mat.m00 =  StateGame.Instance.SizeX / mod;
+        mat.m11 =  StateGame.Instance.SizeY / mod;
 
 		if(isPortrait) {
 			if(mat.m00 > a_ScreenMat.m11) {
