@@ -137,16 +137,16 @@ public class DailyLoadingView : MonoBehaviour {
 		}
 
 		// Maps progress 0..1 onto the bar range, e.g. 0.5 gives 0.7 + 2.3 * 0.5 = 1.85.
-		float progress = (LOAD_BAR_TARGET - LOAD_BAR_START) * OnlineManager.Instance.generationProgress;
-		progress += LOAD_BAR_START;
+		float target_length = (LOAD_BAR_TARGET - LOAD_BAR_START) * OnlineManager.Instance.generationProgress;
+		target_length += LOAD_BAR_START;
 
 		// Duration scales with the distance left. From 0.7 to 1.85 that is 0.5 of the range, so
 		// 0.25 s; unchanged progress gives 0 s.
-		float diff = (progress - _loading_length) / (LOAD_BAR_TARGET - LOAD_BAR_START);
+		float diff = (target_length - _loading_length) / (LOAD_BAR_TARGET - LOAD_BAR_START);
 		float time_diff = diff * LOAD_BAR_MIN_TIME;
 
 		TweenParms _tparams = new TweenParms();
-		_tparams.NewProp("_loading_length", progress);
+		_tparams.NewProp("_loading_length", target_length);
 		_tparams.OnUpdate(OnLoadingBarAnimUpdate);
 		_tparams.OnComplete(OnLoadingBarAnimComplete);
 		_tparams.Ease(EaseType.Linear);

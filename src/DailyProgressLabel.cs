@@ -14,16 +14,16 @@ public class DailyProgressLabel : MonoBehaviour {
 		float progress = OnlineManager.Instance.generationProgress;
 		// Clamped to 0..100 and zero-padded to three digits, e.g. 0.07 shows "007" and 0.5 shows
 		// "050".
-		int i = (int)(progress * 100);
-		i = Mathf.Clamp(i, 0, 100);
-		string s = i.ToString();
-		if (i < 100) {
-			s = "0" + s;
-			if (i < 10) {
-				s = "0" + s;
+		int percent = (int)(progress * 100);
+		percent = Mathf.Clamp(percent, 0, 100);
+		string text = percent.ToString();
+		if (percent < 100) {
+			text = "0" + text;
+			if (percent < 10) {
+				text = "0" + text;
 			}
 		}
-		_label.text = s;
+		_label.text = text;
 	}
 
 } // DailyProgressLabel

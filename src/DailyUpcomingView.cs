@@ -26,10 +26,10 @@ public class DailyUpcomingView : MonoBehaviour {
     private string GetDayLable(int day) {
         // day must not be negative, or the index below is negative.
         day = day % 7;
-        int num = ThemeManager.Instance.GetNumStagesForDay(day);
+        int num_sets = ThemeManager.Instance.GetNumStagesForDay(day);
 
-        string _value = NumString(num) + " " + _day_theme[day];
-        if (num == 1) {
+        string _value = NumString(num_sets) + " " + _day_theme[day];
+        if (num_sets == 1) {
             _value += "\nlevel set";
         }
         else {

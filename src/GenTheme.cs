@@ -51,21 +51,21 @@ public class GenTheme {
 	public BoardLayout GenerateBoard(int seed)
 	{
 		BoardLayout out_layout = null;
-		bool failed = false;
+		bool made = false;
 		int debug_seed = seed;
 
-		for(int i = 0; i < MaxGenerationAttempts && !failed; ++i)
+		for(int i = 0; i < MaxGenerationAttempts && !made; ++i)
 		{
 			InitGenVariables(seed);
 
-			out_layout = Generation.Instance.GenerateGameBoard(out failed);
-			if( !failed )
+			out_layout = Generation.Instance.GenerateGameBoard(out made);
+			if( !made )
 			{
 				seed++;
 			}
 		}
 
-		if( !failed )
+		if( !made )
 		{
 			Debug.LogWarning("ThemeGen Fail: " + debug_seed);
 		}

@@ -66,7 +66,7 @@ public class MusicController : MonoSingleton<MusicController> {
 			
 			Debug.Log("Loading Audio " + Time.time.ToString("F2"));
 		
-			GameObject audio_go = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("AudioController"));
+			GameObject audio_go = GameObject.Instantiate(Resources.Load<GameObject>("AudioController"));
 			if(audio_go != null) {
 				audio_go.transform.parent = this.transform;
 				audio_controller = audio_go.GetComponent<AudioController>();
@@ -120,15 +120,15 @@ public class MusicController : MonoSingleton<MusicController> {
 		_CMajor.PlayNote(lowpass);
 	}
 	
-	private bool mode1 = false;
+	private bool _use_dorian = false;
 	private void OnLevelLoaded() {
-		// Levels alternate between modes. The first level gets IONIAN because mode1 starts false.
-		if(mode1) {
+		// Levels alternate between modes. The first level gets IONIAN because _use_dorian starts false.
+		if(_use_dorian) {
 			_CMajor.SetMode(_CMajor.DORIAN);
 		} else { 
 			_CMajor.SetMode(_CMajor.IONIAN);
 		}
-		mode1 = !mode1;
+		_use_dorian = !_use_dorian;
 	}
 	
 	private void OnLevelComplete() {

@@ -61,7 +61,7 @@ public class OnlineManager : MonoSingleton<OnlineManager> {
 	private int _number_of_stages = _default_number_of_stages;
 	private GameProgression _daily_progression;
 	private int _generation_progress = 0;
-	private int _generation_progress_total = 25;
+	private int _generation_progress_total = StateGame.MAX_STAGE_LEVEL;
 
 	private string _unique_token = String.Empty;
 
@@ -339,7 +339,7 @@ public class OnlineManager : MonoSingleton<OnlineManager> {
 			// Progress is reset along with the flag so the UI does not show the previous day's
 			// completion before generation restarts.
 			_generation_progress = 0;
-			_generation_progress_total = 25;
+			_generation_progress_total = StateGame.MAX_STAGE_LEVEL;
 
 		} else {
 			// The date is stored on every entry so that IsNewDay compares against the last visit.
@@ -386,7 +386,7 @@ public class OnlineManager : MonoSingleton<OnlineManager> {
 		yield return new WaitForEndOfFrame();
 
 		// update the theme list 
-		IEnumerator workaround_iter;
+		IEnumerator stage_iter;
 
 		IEnumerator theme_enum = UpdateThemeList();
 		// Stepping the inner coroutine by hand keeps it inside this one, so levels are generated
@@ -404,7 +404,7 @@ public class OnlineManager : MonoSingleton<OnlineManager> {
 
 		// The total must be set before any OnLevelCreated call, or generationProgress is measured
 		// against a stale total. For example 3 stages give a total of 75.
-		_generation_progress_total = _number_of_stages * 25; // 25 levels to generate each progression
+		_generation_progress_total = _number_of_stages * StateGame.MAX_STAGE_LEVEL; // 25 levels to generate each progression
 		_generation_progress = 0;
 
 		if (EventGenerationProgressed != null) {
@@ -435,13 +435,13 @@ public class OnlineManager : MonoSingleton<OnlineManager> {
 			}
 			// Assumes GetTodaysThemes returns at least _number_of_stages themes, since themes[i]
 			// is read for each stage.
-			workaround_iter = MonoSingleton<StageCreator>.Instance.CreateStage(seed, themes[i], OnLevelCreated);
-			while (workaround_iter.MoveNext()) {
-				yield return workaround_iter.Current;
+			stage_iter = MonoSingleton<StageCreator>.Instance.CreateStage(seed, themes[i], OnLevelCreated);
+			while (stage_iter.MoveNext()) {
+				yield return stage_iter.Current;
 			}
 			// After the loop, Current still holds the last value the creator yielded. That value
 			// must be the finished Stage, or this cast fails.
-			_daily_progression._Stages[i] = (Stage)workaround_iter.Current;
+			_daily_progression._Stages[i] = (Stage)stage_iter.Current;
 
 			// generate the stage id
 			_daily_progression._Stages[i].stage_id = str_daily + stage_char;
@@ -471,17 +471,17 @@ public class OnlineManager : MonoSingleton<OnlineManager> {
 
 	private IEnumerator UpdateThemeList() {
 		yield return new WaitForEndOfFrame();
-		IEnumerator thread_fetch = null;
-		thread_fetch = UpdateServerThemeVersion();
-		while (thread_fetch.MoveNext()) {
-			yield return thread_fetch.Current;
+		IEnumerator fetch_iter = null;
+		fetch_iter = UpdateServerThemeVersion();
+		while (fetch_iter.MoveNext()) {
+			yield return fetch_iter.Current;
 		}
 		// The theme list is downloaded only when the server reports a newer version. A failed
 		// version fetch leaves -1, which never exceeds a non-negative local version.
 		if (_server_theme_version > MonoSingleton<ThemeManager>.Instance.GetThemeListVersion()) {
-			thread_fetch = UpdateThemeListFromServer();
-			while (thread_fetch.MoveNext()) {
-				yield return thread_fetch.Current;
+			fetch_iter = UpdateThemeListFromServer();
+			while (fetch_iter.MoveNext()) {
+				yield return fetch_iter.Current;
 			}
 		}
 	}
@@ -504,7 +504,7 @@ public class OnlineManager : MonoSingleton<OnlineManager> {
 				if (int.TryParse(sReturn[1], out version)) {
 					_server_theme_version = version;
 					string xmlData = sReturn[2];
-					ThemeList new_theme_list = (ThemeList)SerializeHelper.DeserializeObject<ThemeList>(xmlData);
+					ThemeList new_theme_list = SerializeHelper.DeserializeObject<ThemeList>(xmlData);
 					if (new_theme_list != null) {
 						MonoSingleton<ThemeManager>.Instance.SetThemeList(new_theme_list);
 						// temporary save so we dont need to fetch again

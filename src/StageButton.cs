@@ -18,8 +18,8 @@ public class StageButton : MonoBehaviour
 	public void SetStage(int a_Stage)
 	{
 		_stage = a_Stage;
-		GameProgression p = gameType == StateGame.GameType.Daily ? MonoSingleton<OnlineManager>.Instance.progression : MonoSingleton<GSM>.Instance.normal_progression;
-		((UILabel)GetComponent<LyneButton>().label).text = p[a_Stage].stage_id;
+		GameProgression progression = gameType == StateGame.GameType.Daily ? MonoSingleton<OnlineManager>.Instance.progression : MonoSingleton<GSM>.Instance.normal_progression;
+		((UILabel)GetComponent<LyneButton>().label).text = progression[a_Stage].stage_id;
 	}
 
 	void OnClicked()

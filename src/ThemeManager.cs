@@ -109,9 +109,7 @@ public class ThemeManager : MonoSingleton<ThemeManager>
 		// Lowest reward first; a null theme compares equal to everything.
 		themeList.Sort(CompareThemeByReward);		
 		
-		themes = themeList.ToArray();
-		
-		return themes;
+		return themeList.ToArray();
 	}
 
 	private static int CompareThemeByReward(GenTheme a, GenTheme b)
