@@ -28,16 +28,16 @@ public class GSM : MonoSingleton<GSM>
 	{
 		get
 		{
-			GameProgression	pGP	= null;
+			GameProgression	current	= null;
 
 			// Returns null for any game type other than Stage or Daily.
 			switch( MonoSingleton<StateGame>.Instance.gameType )
 			{
-				case StateGame.GameType.Stage:	pGP	= normal_progression;								break;
-				case StateGame.GameType.Daily:	pGP	= MonoSingleton<OnlineManager>.Instance.progression;break;
+				case StateGame.GameType.Stage:	current	= normal_progression;								break;
+				case StateGame.GameType.Daily:	current	= MonoSingleton<OnlineManager>.Instance.progression;break;
 			}
 
-			return pGP;
+			return current;
 		}
 	}
 	

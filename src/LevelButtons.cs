@@ -19,7 +19,7 @@ public class LevelButtons : MonoBehaviour {
     /// </summary>
     private IntVector2 _GridSize = new IntVector2(4, 8);
 
-    private const int MAX_BUTTONS = 25;
+    private const int MAX_BUTTONS = StateGame.MAX_STAGE_LEVEL;
 
     void Awake() {
         GSM.Instance[GSM.GameState.LevelSelect].EventEnter += OnLevelSelectEnter;
@@ -34,7 +34,7 @@ public class LevelButtons : MonoBehaviour {
     void Start () {
         _Buttons = new List<LyneButtonLevel>();
 
-        Transform _new;
+        Transform _spawned;
         UIGridPosition _gridPos;
         IntVector2 position = new IntVector2(0, 0);
         UILabel _label;
@@ -44,20 +44,20 @@ public class LevelButtons : MonoBehaviour {
                 position.x = 0;
                 position.y++;
             }
-            _new = _Pool.Spawn(levelButtonPrefab);
-            _new.localScale = Vector3.one;
+            _spawned = _Pool.Spawn(levelButtonPrefab);
+            _spawned.localScale = Vector3.one;
 
-            _gridPos = _new.GetComponent<UIGridPosition>();
+            _gridPos = _spawned.GetComponent<UIGridPosition>();
             _gridPos.gridPosition = new Vector2(position.x, position.y);
 
-            _label = _new.GetComponentInChildren<UILabel>();
+            _label = _spawned.GetComponentInChildren<UILabel>();
             _label.text = (i + 1).ToString();
             // Two-digit labels: 1 shows "01", and 10 stays "10".
             if (i < 9) {
                 _label.text = "0" + _label.text;
             }
 
-            _levelButton = _new.GetComponent<LevelButton>();
+            _levelButton = _spawned.GetComponent<LevelButton>();
             // The id is zero-based while the label is one-based.
             _levelButton.levelID = i;
             _levelButton.EventButtonPressed += OnLevelButtonPressed;
@@ -69,26 +69,26 @@ public class LevelButtons : MonoBehaviour {
                 position.y++;
             }
 
-            _Buttons.Add(_new.GetComponent<LyneButtonLevel>());
-            _new.gameObject.SetActive(true);
+            _Buttons.Add(_spawned.GetComponent<LyneButtonLevel>());
+            _spawned.gameObject.SetActive(true);
         }
     }
 
     private void OnLevelSelectEnter() {
 
-		int iAmt = 0;
-		// Other game types leave iAmt at 0, so no button is re-initialised.
+		int levelCount = 0;
+		// Other game types leave levelCount at 0, so no button is re-initialised.
 		switch (StateGame.Instance.gameType) {
 			case StateGame.GameType.Stage:
-				iAmt = GSM.Instance.progression[StateGame.Instance.GetCurrentStage()]._Levels.Length;
+				levelCount = GSM.Instance.progression[StateGame.Instance.GetCurrentStage()]._Levels.Length;
 				break;
 			case StateGame.GameType.Daily:
-				iAmt = OnlineManager.Instance.progression[StateGame.Instance.GetCurrentStage()]._Levels.Length;
+				levelCount = OnlineManager.Instance.progression[StateGame.Instance.GetCurrentStage()]._Levels.Length;
 				break;
 		}
 
 		// Capped at MAX_BUTTONS because only that many buttons exist.
-		for (int i = 0; i < iAmt && i < MAX_BUTTONS; i++) {
+		for (int i = 0; i < levelCount && i < MAX_BUTTONS; i++) {
 			_Buttons[i].Init();
 		}
     }

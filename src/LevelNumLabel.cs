@@ -22,7 +22,7 @@ public class LevelNumLabel : MonoBehaviour {
 		_font = GetComponent<FontLyne>();
 		GSM.Instance[GSM.GameState.Game].EventEnter += OnGameEnter;
 
-		_end_str = "/" + 25;
+		_end_str = "/" + StateGame.MAX_STAGE_LEVEL;
 
 		_FadeIn = new TweenParms();
 		// Fades up to 0.6 alpha after a 4 s delay, taking 14 s.
@@ -45,11 +45,11 @@ public class LevelNumLabel : MonoBehaviour {
             _font.UpdateFont();
         }
 		_label.alpha = 0;
-		Vector3 _vector = transform.localPosition;
+		Vector3 pos = transform.localPosition;
 		// Sits a quarter of the font size below the origin, e.g. fontSize 32 gives y = -8.
-		_vector.y = -_label.fontSize * 0.25F;
-		_vector.y = Mathf.RoundToInt(_vector.y);
-        transform.localPosition = _vector;
+		pos.y = -_label.fontSize * 0.25F;
+		pos.y = Mathf.RoundToInt(pos.y);
+        transform.localPosition = pos;
 
 		// The previous tween is killed so the fades do not fight over alpha.
 		if (_tweener != null) {

@@ -75,11 +75,11 @@ public class LyneButton : MonoBehaviour {
         }
     }
     
-    private void OnLynePress(GameObject go, bool val) {
+    private void OnLynePress(GameObject go, bool pressed) {
         // Once clicked, presses no longer change the look until OnEnable or a UI animation
         // completes.
         if (!_clicked) {
-            if (val) {
+            if (pressed) {
                 EnterDownState();
             }
             else {

@@ -25,10 +25,10 @@ public class LyneButtonToggle : LyneButton {
 
     void OnSizeSet() {
         // The pixel size comes from the same 4x8 grid that RewardTryte uses.
-        IntVector2 s = new IntVector2(
+        IntVector2 grid_size = new IntVector2(
             4, 8
             );
-        float pixel_size = _UIutil.GetPixelWorldUnitSize(s);
+        float pixel_size = _UIutil.GetPixelWorldUnitSize(grid_size);
         Vector2 off = tri_offset*pixel_size;
         // Rounds to whole units so both triangles stay pixel-aligned, e.g. offset (0.3, -1) with
         // pixel size 4 gives (1, -4).

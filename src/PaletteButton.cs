@@ -68,13 +68,13 @@ public class PaletteButton : LyneButton {
     }
 
     string BuildUnlockString() {
-        int num = MonoSingleton<GameView>.Instance.avaliablePalettes[palette_id]._to_unlock;
-        string str = num.ToString();
+        int to_unlock = MonoSingleton<GameView>.Instance.avaliablePalettes[palette_id]._to_unlock;
+        string str = to_unlock.ToString();
         // Pads to three digits: 7 gives "007", 42 gives "042", and 250 is unchanged. Values of
         // 1000 or more are left as they are.
-        if(num < 100) {
+        if(to_unlock < 100) {
             str = "0" + str;
-            if(num < 10) {
+            if(to_unlock < 10) {
                 str = "0" + str;
             }
         }

@@ -25,17 +25,17 @@ public class PauseView : MonoBehaviour {
         // The panel stays off until Game is entered.
         _panel.enabled = false;
 
-        UIEventListener l = btn_pause_bg.GetComponent<UIEventListener>();
-        l.onDrag += OnPauseDrag;
-        l.onPress += OnPauseButtonPress;
+        UIEventListener listener = btn_pause_bg.GetComponent<UIEventListener>();
+        listener.onDrag += OnPauseDrag;
+        listener.onPress += OnPauseButtonPress;
     }
 
     void OnPauseDrag(GameObject go, Vector2 delta) {
         // A swipe is measured as a fraction of screen height, e.g. it must exceed 21.6 px on a
         // 1080 px screen; up and down both count.
-        float pix = delta.y/Screen.height;
+        float swipe = delta.y/Screen.height;
         // _can_pause allows one pause or resume per press; it is re-armed only on release.
-        if (_can_pause && _press && Mathf.Abs(pix) > 0.02f) {
+        if (_can_pause && _press && Mathf.Abs(swipe) > 0.02f) {
             _can_pause = false;
             if (MonoSingleton<GSM>.Instance.IsPaused()) {
                 MonoSingleton<StatePause>.Instance.Resume();

@@ -49,18 +49,18 @@ public class RewardLabel : RewardAnimation {
             _font.UpdateFont();
         }
         
-        Holoville.HOTween.TweenParms tMove = new Holoville.HOTween.TweenParms();
-        tMove.NewProp("alpha", 1f);
+        Holoville.HOTween.TweenParms tParams = new Holoville.HOTween.TweenParms();
+        tParams.NewProp("alpha", 1f);
         // Fade in 0.35 s, hold 2.8 s plus additional_time, fade out 0.35 s.
-        Holoville.HOTween.HOTween.To(_label, 0.35f, tMove);
+        Holoville.HOTween.HOTween.To(_label, 0.35f, tParams);
 
         yield return new WaitForSeconds(0.35f);
         yield return new WaitForSeconds(2.8f);
         yield return new WaitForSeconds(additional_time);
 
-        tMove = new Holoville.HOTween.TweenParms();
-        tMove.NewProp("alpha", 0f);
-        Holoville.HOTween.HOTween.To(_label, 0.35f, tMove);
+        tParams = new Holoville.HOTween.TweenParms();
+        tParams.NewProp("alpha", 0f);
+        Holoville.HOTween.HOTween.To(_label, 0.35f, tParams);
 
         yield return new WaitForSeconds(0.35f);
         // IsComplete is false before the first Play and during playback.

@@ -53,17 +53,17 @@ public class RewardPalette : RewardAnimation {
             _font.UpdateFont();
         }
 
-        Holoville.HOTween.TweenParms tMove = new Holoville.HOTween.TweenParms();
-        tMove.NewProp("alpha", 1f);
-        Holoville.HOTween.HOTween.To(_label, 0.35f, tMove);
+        Holoville.HOTween.TweenParms tParams = new Holoville.HOTween.TweenParms();
+        tParams.NewProp("alpha", 1f);
+        Holoville.HOTween.HOTween.To(_label, 0.35f, tParams);
 
         yield return new WaitForSeconds(0.35f);
         // Same timing as RewardLabel without the extra hold: 3.5 s in all.
         yield return new WaitForSeconds(2.8f);
 
-        tMove = new Holoville.HOTween.TweenParms();
-        tMove.NewProp("alpha", 0f);
-        Holoville.HOTween.HOTween.To(_label, 0.35f, tMove);
+        tParams = new Holoville.HOTween.TweenParms();
+        tParams.NewProp("alpha", 0f);
+        Holoville.HOTween.HOTween.To(_label, 0.35f, tParams);
 
         yield return new WaitForSeconds(0.35f);
         _is_complete = true;

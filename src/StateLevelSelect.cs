@@ -136,7 +136,7 @@ public class StateLevelSelect : MonoSingleton<StateLevelSelect> {
         // Parks the view at x = 2 after the left slide; EnterStage uses -2 for the right slide.
         Vector3 outPos = MonoSingleton<Grid>.Instance.ScreenToWorld(new Vector3(2, 0, 0));
         MonoSingleton<GameView>.Instance.SetPosition(outPos);
-        MonoSingleton<GSM>.Instance.PushState(global::GSM.GameState.Game);
+        MonoSingleton<GSM>.Instance.PushState(GSM.GameState.Game);
     }
 
     void AnimatePopState() {

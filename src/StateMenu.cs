@@ -115,8 +115,8 @@ public class StateMenu : MonoSingleton<StateMenu> {
             MonoSingleton<TryteManager>.Instance.AddTryte(_max_code);
             _curr_code = string.Empty;
         }
-        if (_curr_code.Contains(_code_unlock_all) && MonoSingleton<TryteManager>.Instance.GetTryteCount() < 999) {
-            MonoSingleton<TryteManager>.Instance.AddTryte(999);
+        if (_curr_code.Contains(_code_unlock_all) && MonoSingleton<TryteManager>.Instance.GetTryteCount() < TryteManager._max_count) {
+            MonoSingleton<TryteManager>.Instance.AddTryte(TryteManager._max_count);
             _curr_code = string.Empty;
         }
         // Dropping the oldest letter caps the buffer below _max_code characters, which still fits

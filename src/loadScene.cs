@@ -90,14 +90,14 @@ public class loadScene : MonoSingleton<loadScene> {
 		if(is_loading) {
 			// Step is capped at 0.07 seconds so a long frame during loading cannot jump the bar.
 			float fDeltaTime = Mathf.Min(Time.deltaTime, 0.07f);
-			float val = _AsyncLoad.progress;
+			float target = _AsyncLoad.progress;
 			// Progress is doubled, so the bar's target reaches 1 at half progress. For example,
 			// 0.3 gives 0.6.
-			val *= 2;
-			if(_loading_bar_val < val) {
+			target *= 2;
+			if(_loading_bar_val < target) {
 				// Closes half the gap per second. With the bar at 0.2, a target of 0.6 and a 0.02
 				// second frame, this adds 0.004, and the creep below adds 0.001.
-				_loading_bar_val += Mathf.Abs(val - _loading_bar_val)*fDeltaTime*0.5f;
+				_loading_bar_val += Mathf.Abs(target - _loading_bar_val)*fDeltaTime*0.5f;
 			}
 
 			_loading_bar_val += 0.05f*fDeltaTime;
